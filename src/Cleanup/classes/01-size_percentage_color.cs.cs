@@ -1,0 +1,61 @@
+using DD.classes;
+using System;
+using System.Windows.Data;
+using System.Windows.Media;
+
+namespace DD.Cleanup.classes {
+    class SizeBarPercentageColorConverter : IValueConverter {
+        /// <summary>
+        /// Looked up once, when the type is first used. If a resource is missing or of another
+        /// brush type, "as" leaves the field null and the converter returns null for that band.
+        /// </summary>
+        private static LinearGradientBrush fillBrush_100 = Utils.FindColorByName("fill_brush_100") as LinearGradientBrush;
+        private static LinearGradientBrush fillBrush_80 = Utils.FindColorByName("fill_brush_80") as LinearGradientBrush;
+        private static LinearGradientBrush fillBrush_60 = Utils.FindColorByName("fill_brush_60") as LinearGradientBrush;
+        private static LinearGradientBrush fillBrush_40 = Utils.FindColorByName("fill_brush_40") as LinearGradientBrush;
+        private static LinearGradientBrush fillBrush_20 = Utils.FindColorByName("fill_brush_20") as LinearGradientBrush;
+        
+        private static SolidColorBrush strokeBrush_100 = Utils.FindColorByName("stroke_brush_100") as SolidColorBrush;
+        private static SolidColorBrush strokeBrush_80 = Utils.FindColorByName("stroke_brush_80") as SolidColorBrush;
+        private static SolidColorBrush strokeBrush_60 = Utils.FindColorByName("stroke_brush_60") as SolidColorBrush;
+        private static SolidColorBrush strokeBrush_40 = Utils.FindColorByName("stroke_brush_40") as SolidColorBrush;
+        private static SolidColorBrush strokeBrush_20 = Utils.FindColorByName("stroke_brush_20") as SolidColorBrush;
+
+        /// <summary>
+        /// Splits 0–100 into five bands with inclusive upper bounds, so exactly 20 still takes the
+        /// lowest brush. A parameter of "Fill" returns a gradient fill brush; any other value, null
+        /// included, returns a stroke brush.
+        /// </summary>
+        public object Convert(object percentOfParent, Type type, object parameter, System.Globalization.CultureInfo culture) {
+            var percentage = (double)percentOfParent;
+
+            if (parameter as string == "Fill") {
+                if (percentage <= 20)
+                    return fillBrush_20;
+                else if (percentage <= 40)
+                    return fillBrush_40;
+                else if (percentage <= 60)
+                    return fillBrush_60;
+                else if (percentage <= 80)
+                    return fillBrush_80;
+                else
+                    return fillBrush_100;
+            } else {
+                if (percentage <= 20)
+                    return strokeBrush_20;
+                else if (percentage <= 40)
+                    return strokeBrush_40;
+                else if (percentage <= 60)
+                    return strokeBrush_60;
+                else if (percentage <= 80)
+                    return strokeBrush_80;
+                else
+                    return strokeBrush_100;
+            }
+        }
+
+        public object ConvertBack(object o, Type type, object parameter, System.Globalization.CultureInfo culture) {
+            throw new NotSupportedException();
+        }
+    }
+}
