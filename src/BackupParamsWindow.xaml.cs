@@ -162,7 +162,7 @@ namespace DD
 
         private void btnSaveBrowse_Click(object sender, RoutedEventArgs e)
         {
-            string resultPath = Utils.openFolder(this);
+            string resultPath = openFolder(this);
             if (resultPath != null)
             {
                 SaveLastRecoverPath(resultPath);

@@ -70,6 +70,7 @@ namespace DD
     public enum eStickMode
     {
         corked = 0,
+        none = corked,
         extending = 1,
         sticking = 2
     }

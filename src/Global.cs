@@ -104,6 +104,7 @@ namespace DD
             set
             {
                 mainCommand = value;
+                OnPropertyChanged(nameof(MainCommand));
             }
         }
         public MainViewModel MainModel { get; set; }
@@ -150,13 +151,13 @@ namespace DD
         /// <summary>
         /// Runs on the UI thread, so the flag update and the finalization command see the same
         /// state. The command runs only when the last job ends. It is then reset to cmdNone, so it
-        /// fires once even if a later CompleteProcess also reaches NoActivity.
+        /// fires once even if a later CompleteProcess also reaches None.
         /// </summary>
         public void CompleteProcess(ProcessActivity p)
         {
             Utils.ExecuteActionInMainThread(() => {
                 RemoveAciveProcess(p);
-                if (Instance.AciveProcesses == ProcessActivity.NoActivity && FinalizationCommand != MainCommands.cmdNone)
+                if (Instance.AciveProcesses == ProcessActivity.None && FinalizationCommand != MainCommands.cmdNone)
                 {
                     // Runs the command before clearing it. If MainCommand has not been assigned
                     // yet, this fails at this point.
@@ -544,7 +545,7 @@ namespace DD
             {
                 notification.NotificationMainButtonVisible = false;
             }
-            notification.NotificationCloseButtonVisible = true;
+            notification.CloseButtonVisible = Visibility.Visible;
             return notification;
         }
 

@@ -280,8 +280,8 @@ namespace DD
         m_nEdgeX = nExtent = nNewEdgeX;
         if (m_nLayers == 1.0)
           nBelowH = nExtent;
-        // The other direction restarts as sticking only if it was in the none state. A corked
-        // direction stays corked.
+        // The other direction restarts as sticking if it is corked (none and corked are one
+        // state).
         if (m_sT2b == eStickMode.none)
           m_sT2b = eStickMode.sticking;
         ++m_state;

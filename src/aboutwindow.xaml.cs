@@ -5,7 +5,7 @@ using System.Windows.Input;
 using DateTime = System.DateTime;
 using DD.classes;
 using AT.MIN;
-using DDCore.Localizer;
+using static DDCore.Localizer;
 
 namespace DD
 {
@@ -28,16 +28,15 @@ namespace DD
                               System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
             // The edition text from the licence is only shown as-is when it contains "Enterprise";
-            // any other licence shows the generic edition string.
+            // "Expert" shows its own string and any other licence the generic edition string.
             string licText = ActivationHelper.GetLicence();
-            if (!licText.Contains("Enterprise"))
-            {
-                licText = global::DD.Resources.Strings.Default_aspx.msg0420;
-            }
-            
             if (licText.Contains("Expert"))
             {
                 licText = global::DD.Resources.Strings.Default_aspx.msg0419;
+            }
+            else if (!licText.Contains("Enterprise"))
+            {
+                licText = global::DD.Resources.Strings.Default_aspx.msg0420;
             }
 
             // The checks run in order, so the "not activated" text replaces whatever edition text

@@ -9,7 +9,7 @@ using System.Threading;
 using System.Windows.Media;
 using System.Windows.Threading;
 using AT.MIN;
-using DDCore.Localizer;
+using static DDCore.Localizer;
 
 namespace DD
 {
@@ -72,10 +72,10 @@ namespace DD
 
         private string GetLicense(string license)
         {
-            if (!license.StartsWith("Enterprise"))
-                return global::DD.Resources.Strings.Default_aspx.msg0420; 
             if (license.StartsWith("Expert"))
                 return global::DD.Resources.Strings.Default_aspx.msg0419; 
+            if (!license.StartsWith("Enterprise"))
+                return global::DD.Resources.Strings.Default_aspx.msg0420; 
             return license;
         }
 

@@ -2,7 +2,7 @@ using DD.classes;
 using DD.Commands;
 using DD.Resources.Strings;
 using DDCore;
-using DiskDrill;
+using GA = DiskDrill.GA;
 using System;
 using System.Security.AccessControl;
 using System.Threading;

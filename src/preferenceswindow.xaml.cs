@@ -48,6 +48,7 @@ namespace DD
 		{
 			this.listControls = new List<UserControl>();
 			this.InitializeComponent();
+			this.ucSmart.ReloadSettings();
 
 			System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(Global.Instance.MainWindow).Handle);
 

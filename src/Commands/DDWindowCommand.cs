@@ -7,10 +7,9 @@ using DD.classes;
 using DD.Resources.Strings;
 using DD.Views;
 using DD.Commands;
-using DD.classes.LicenseGenerator;
 using DD.ViewModels;
 using DDCore;
-using DDCore.Localizer;
+using static DDCore.Localizer;
 using DiskDrill;
 using DiskDrill.GA;
 using Microsoft.Win32;
@@ -485,9 +484,9 @@ namespace DD.Commands
             if (Mounter.shared.sessionMountPath != null)
                 Mounter.shared.unmountSession();
 
-            // Shows the unmount button only when no session is still mounted, including when the
-            // unmount call left a path in place.
-            MainToolbar.Instance.UnmountResultsButtonVisible = Mounter.shared.sessionMountPath == null;
+            // Shows the unmount button only while a session is still mounted, for example when
+            // the unmount call left a path in place.
+            MainToolbar.Instance.UnmountResultsButtonVisible = Mounter.shared.sessionMountPath != null;
         }
 
         private void UpdateAction ()

@@ -1,7 +1,7 @@
 using DD.classes;
 using DD.ViewModels;
 using DDCore;
-using DDCore.Localizer;
+using static DDCore.Localizer;
 using Microsoft.Win32;
 using System;
 using System.Windows;

@@ -1,6 +1,6 @@
 namespace DD.Properties {
     
-    
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "17.1.0.0")]
     internal sealed class Settings : global::System.Configuration.ApplicationSettingsBase {
         

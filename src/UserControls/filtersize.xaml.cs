@@ -3,10 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using AT.MIN;
-using AT.NET;
 using DD.Resources.Strings;
 using DD.Views;
-using DDCore.Localizer;
+using static DDCore.Localizer;
 using Primitives = System.Windows.Controls.Primitives;
 
 namespace DD.UserControls;

@@ -61,7 +61,7 @@ namespace DD.UserControls {
         public void ExpandAll(TreeNode node) {
             // A node is expanded only if its item is flagged IsExpanded, but its children are
             // visited either way.
-            if (node.IsExpandable && ((DiskInfoTreeItem)node.Tag).IsExpanded) {
+            if (node.IsExpandable && (node.Tag as DiskInfoTreeItem)?.IsExpanded == true) {
                 lvDriveList.SetIsExpanded(node, true);
             }
 

@@ -250,7 +250,7 @@ namespace DD.UserControls {
                     SelectedItem = item.GetType().GetProperty("FullPath")!.GetValue(item, null) as string;
                 }
                 else {
-                    SelectedItem = item.GetType().GetProperty("Node")!.GetValue(item, null) as string;
+                    SelectedItem = item.GetType().GetProperty("LocalPath")!.GetValue(item, null) as string;
                 }
             }
             catch {

@@ -154,7 +154,7 @@ namespace DD.UserControls
 
         public void ExpandAll(TreeNode node)
         {
-            if (node.IsExpandable && ((DiskInfoTreeItem)node.Tag).IsExpanded)
+            if (node.IsExpandable && (node.Tag as DiskInfoTreeItem)?.IsExpanded == true)
             {
                 lvDriveList.SetIsExpanded(node, true);
             }

@@ -10,6 +10,7 @@ using DD.classes;
 using DD.UserControls;
 using HtmlTextBlock;
 using DD.Resources;
+using Strings = DD.Resources.Strings;
 using System.Security.AccessControl;
 
 namespace DD.UserControls
@@ -117,9 +118,8 @@ namespace DD.UserControls
             _sender.Click -= chkBox_Click;
 
             _sender.IsChecked = false;
-            // This default of 1 also applies to SmartTray, which differs from the 0 default used
-            // in ReloadSettings.
-            int flag = RegistryHelper.GetIntValue(_sender.Name, 1);
+            // Same defaults as ReloadSettings: UsageSmart 1, SmartTray 0.
+            int flag = RegistryHelper.GetIntValue(_sender.Name, _sender == SmartTray ? 0 : 1);
             _sender.IsChecked = Convert.ToBoolean(flag);
 
             _sender.Click += chkBox_Click;

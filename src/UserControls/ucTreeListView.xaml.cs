@@ -201,6 +201,7 @@ namespace DD.UserControls {
     }
     private void ShowPreview()
     {
+      OnShowPreview?.Invoke(lvFileList.SelectedNode?.Tag, EventArgs.Empty);
     }
 
     /// <summary>

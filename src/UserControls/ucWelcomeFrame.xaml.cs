@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Automation.Text;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using MSHTML;
 using System.IO;
 using System.Windows.Navigation;
 using System.Reflection;
@@ -144,6 +143,14 @@ namespace DD.UserControls
             HideScriptErrors(webBrowser, hide: true);
             
             System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
+        }
+
+        /// <summary>
+        /// The agreement can be accepted once its page has loaded.
+        /// </summary>
+        private void WebBrowser_LoadCompleted(object sender, NavigationEventArgs e)
+        {
+            btnAgree.IsEnabled = true;
         }
 
         private void btnContinue_Click(object sender, RoutedEventArgs e)

@@ -6,7 +6,6 @@ using PreviewHandlerWPF;
 using System.Security.Cryptography;
 using System.Windows.Media.Animation;
 using DDCore;
-using MenuPopup;
 using System.Windows.Threading;
 using DD.Resources;
 using DD.classes;
@@ -121,6 +120,10 @@ namespace DD.UserControls
             InitializeComponent();
             this.IsSeparateWindow = false;
             this.IsInfoVisible = false;
+            // Zoom and pan of the picture are set up once, when it is first shown.
+            RoutedEventHandler initZoom = null;
+            initZoom = (s, e) => { imgPreview.Loaded -= initZoom; imgPreview.InitTransformations(); };
+            imgPreview.Loaded += initZoom;
         }
 
         public void ResetPreview()
@@ -195,10 +198,10 @@ namespace DD.UserControls
                 {
                     AbstractFolder folder = (AbstractFolder)this.CurrentItem;
                     // Folders show size and item count instead of a type.
-                    FileTypeSize = this.CurrentItem.StringSize + " – " + folder.allCount.ToString() + " item(s)";
+                    FileTypeSize = this.CurrentItem.StringSize() + " – " + folder.allCount.ToString() + " item(s)";
                 }
                 else
-                    FileTypeSize = this.CurrentItem.StringType + " – " + this.CurrentItem.StringSize;
+                    FileTypeSize = this.CurrentItem.StringType + " – " + this.CurrentItem.StringSize();
 
                 this.FileMark = this.CurrentItem.Mark;
 

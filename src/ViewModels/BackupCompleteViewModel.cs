@@ -1,5 +1,6 @@
 using DD.Commands;
 using DD.Resources.Strings;
+using Strings = DD.Resources.Strings;
 
 namespace DD.ViewModels
 {

@@ -292,11 +292,11 @@ namespace DD.ViewModels
                 messageBox.YesButtonText = Resources.Strings.Default_aspx.msgyes;
                 messageBox.NoButtonText = Resources.Strings.Default_aspx.msgno;
                 messageBox.ShowDialog();
-                // Yes on the low-space prompt runs SecondaryAction; either answer ends this
-                // attempt without starting the copy.
+                // Yes on the low-space prompt opens the parameters dialog again to pick another
+                // place; either answer ends this attempt.
                 if (messageBox.Result == MessageBoxResult.Yes)
                 {
-                    SecondaryAction(this, new HandledEventArgs(false));
+                    MainAction(this, new HandledEventArgs(false));
                 }
                 return;
             }

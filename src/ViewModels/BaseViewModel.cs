@@ -1,11 +1,10 @@
 using DD.classes;
-using DD.controllers;
 using DD.Resources;
+using Strings = DD.Resources.Strings;
 using DD.UserControls;
 using DD.Views;
 using DDCore;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using SessionController;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -655,10 +654,10 @@ namespace DD.ViewModels
             {
                 if(value == true)
                 {
-                    // While a finalization command is pending (anything other than nop), a request
+                    // While a finalization command is pending (anything other than cmdNone), a request
                     // to enable is turned into disable. Reading the property right after setting
                     // true can therefore return false. Disabling is always passed through.
-                    if (Global.Instance.FinalizationCommand != Commands.MainCommands.nop )
+                    if (Global.Instance.FinalizationCommand != Commands.MainCommands.cmdNone )
                     {
                         MainToolbar.Instance.MainButtonEnable = false;
                     }
@@ -896,9 +895,9 @@ namespace DD.ViewModels
                 if(value == true)
                 {
                     // Same rule as MainButtonEnable. Enabling is refused while
-                    // Global.Instance.FinalizationCommand is not nop, and disabling always goes
+                    // Global.Instance.FinalizationCommand is not cmdNone, and disabling always goes
                     // through.
-                    if (Global.Instance.FinalizationCommand != Commands.MainCommands.nop)
+                    if (Global.Instance.FinalizationCommand != Commands.MainCommands.cmdNone)
                     {
                         MainToolbar.Instance.SecondaryButtonEnable = false;
                     }
@@ -1314,7 +1313,7 @@ namespace DD.ViewModels
         /// Read back from the dependency property inside the setter, so the last value set is the
         /// one other bindings see.
         /// </summary>
-        public static DependencyProperty SplashViewVisibleProperty = DependencyProperty.Register( "SplashViewVisible", typeof( Boolean ), typeof( BackupStartViewModel ) );
+        public static DependencyProperty SplashViewVisibleProperty = DependencyProperty.Register( "SplashViewVisible", typeof( Boolean ), typeof( BaseViewModel ) );
 		public virtual Boolean SplashViewVisible
 		{
 			get { return (Boolean)GetValue( SplashViewVisibleProperty ); }
@@ -1345,7 +1344,7 @@ namespace DD.ViewModels
         /// <summary>
         /// Set by SplashViewVisible as its inverse. Setting it directly does not change the splash.
         /// </summary>
-        public static DependencyProperty MainViewVisibleProperty = DependencyProperty.Register( "MainViewVisible", typeof( Boolean ), typeof( BackupStartViewModel ) );
+        public static DependencyProperty MainViewVisibleProperty = DependencyProperty.Register( "MainViewVisible", typeof( Boolean ), typeof( BaseViewModel ) );
 		public virtual Boolean MainViewVisible
 		{
 			get { return (Boolean)GetValue( MainViewVisibleProperty ); }

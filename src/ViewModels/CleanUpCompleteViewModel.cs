@@ -2,6 +2,7 @@ using DD.Commands;
 using DD.classes;
 using DD.classes.Cleanup;
 using DD.Resources.Strings;
+using Strings = DD.Resources.Strings;
 using System;
 using System.Linq;
 using System.Windows;

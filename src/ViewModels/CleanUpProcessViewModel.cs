@@ -9,8 +9,10 @@ using DD.Commands;
 using static DDCore.Localizer;
 using static AT.MIN.Tools;
 using DD.Resources;
+using Strings = DD.Resources.Strings;
 using DD.classes.Cleanup;
 using DiskDrill;
+using GA = DiskDrill.GA;
 
 namespace DD.ViewModels
 {
@@ -132,7 +134,7 @@ namespace DD.ViewModels
                 LeftProgressLabel =
                     sprintf(LocalizeString("msg3652"),
                                   Global.Instance.CleanupScanner.rootFolder.allCount,
-                                  Global.Instance.CleanupScanner.rootFolder.StringSize, 
+                                  Global.Instance.CleanupScanner.rootFolder.StringSize(), 
                                   StringExtension.stringTimeFromTime(elapsed, true), 
                                   StringExtension.stringTimeFromTime(remain, true));
             }
@@ -302,12 +304,12 @@ namespace DD.ViewModels
 
             // A cancel, an error, a missing tree or a pending navigation all end the scan without
             // showing results. Telemetry then reports zero size and count when there is no tree.
-            if (UserCancelProcess || Global.Instance.CleanupScanner.rootFolder == null || error != null || Global.Instance.FinalizationCommand != MainCommands.none)
+            if (UserCancelProcess || Global.Instance.CleanupScanner.rootFolder == null || error != null || Global.Instance.FinalizationCommand != MainCommands.cmdNone)
 			{
 				var res = UserCancelProcess ? "canceled" : "error";
 				GA.Telemetry.ga4ExtraTilesScanEnd(res, DateTime.Now - startTime, (ulong)(Global.Instance.CleanupScanner.rootFolder != null ? Global.Instance.CleanupScanner.rootFolder.size : 0), (ulong)(Global.Instance.CleanupScanner.rootFolder != null ? Global.Instance.CleanupScanner.rootFolder.allCount : 0));
 
-				if (Global.Instance.FinalizationCommand != MainCommands.none)
+				if (Global.Instance.FinalizationCommand != MainCommands.cmdNone)
 					Global.Instance.MainCommand.Execute(Global.Instance.FinalizationCommand);
 				else
 					Global.Instance.MainCommand.Execute(MainCommands.cmdHome);
@@ -339,7 +341,7 @@ namespace DD.ViewModels
 			var root = Global.Instance.CleanupScanner.rootFolder;
 			root.sort = DDCore.FolderObjectSort.BySizeDesc;
 
-			var msg = sprintf(LocalizeString("msg3534"), Global.Instance.CleanupScanner.rootFolder.RawCount.ToString(), Global.Instance.CleanupScanner.rootFolder.StringSize);
+			var msg = sprintf(LocalizeString("msg3534"), Global.Instance.CleanupScanner.rootFolder.RawCount.ToString(), Global.Instance.CleanupScanner.rootFolder.StringSize());
 			Global.Instance.ShowToastNotification(Strings.Default_aspx.msg3531, msg);
 
 			Console.WriteLine("Clean Up - source drive size: {0} ({1})", Global.Instance.CleanupScanner.SourceDiskTotalNumberOfBytes.StringFromSize(), Global.Instance.CleanupScanner.SourceDiskTotalNumberOfBytes.ToString());
@@ -599,7 +601,7 @@ namespace DD.ViewModels
                 removeParams.Size = removedSize;
 
                 Global.Instance.CleanupScanner.SizeForRemove -= removeParams.Size;
-                Global.Instance.CleanupScanner.CountForRemove = removeParams.Count;
+                Global.Instance.CleanupScanner.CountForRemove -= removeParams.Count;
             }
 
             UpdateFilesComplete();
@@ -686,7 +688,7 @@ namespace DD.ViewModels
                 scanner.SetNeedRecalcSize();
 
                 // The completion view opens only when no cancel or quit has claimed navigation.
-                if (Global.Instance.FinalizationCommand == MainCommands.none)
+                if (Global.Instance.FinalizationCommand == MainCommands.cmdNone)
                 {
                     var vm = new CleanUpCompleteViewModel(removeParams);
                     Global.Instance.MainCommand.CompleteProcessWithView(vm);

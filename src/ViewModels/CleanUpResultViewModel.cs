@@ -13,7 +13,6 @@ using DDCore;
 using System.Windows.Media;
 using DD.Resources.Strings;
 using DiskDrill.GA;
-using DDCore.classes.Folders;
 using DD.Views;
 
 namespace DD.ViewModels;
@@ -101,9 +100,9 @@ public class CleanUpResultViewModel : BaseViewModel {
             // Selection is cleared before the folder changes; the SelectedItem setter looks up
             // tiles in the treemap, which still shows the old folder at this point.
             SelectedItem = null;
-            // value must not be null: LargeImage, fileName, parent and children are all read from
-            // it without checks.
-            RootFolderImage = value.LargeImage();
+            // value must not be null: fileName, parent and children are all read from it without
+            // checks.
+            RootFolderImage = IconReader.GetJumboFolderIcon(value.fileName, false).Icon2ImageSource();
             SetValue(RootFolderProperty, value);
             OnPropertyChanged("RootFolderProperty");
             UpdateProperties();
@@ -360,18 +359,18 @@ public class CleanUpResultViewModel : BaseViewModel {
     #endregion
 
     /// <summary>
-    /// Returns null for ColorSize.zero, which callers read as "no colour". Every other listed size
-    /// maps to its enum name, so for example ColorSize.large gives "large", and the lookup becomes
-    /// "TopLeftlargeColor". Resource keys must follow that exact pattern.
+    /// Returns null for ColorSize.Lite, which callers read as "no colour". Every other listed size
+    /// maps to its enum name, so for example ColorSize.Large gives "Large", and the lookup becomes
+    /// "TopLeftLargeColor". Resource keys must follow that exact pattern.
     /// </summary>
     string ColorKey(ColorSize SizeColor) {
         string Key = null;
         switch (SizeColor) {
-            case (ColorSize.zero): { Key = null; break; }
-            case (ColorSize.small):
-            case (ColorSize.middle):
-            case (ColorSize.large):
-            case (ColorSize.huge): {
+            case (ColorSize.Lite): { Key = null; break; }
+            case (ColorSize.Normal):
+            case (ColorSize.Medium):
+            case (ColorSize.Large):
+            case (ColorSize.Heavy): {
                 Key = SizeColor.ToString();
                 break;
             }
@@ -381,7 +380,7 @@ public class CleanUpResultViewModel : BaseViewModel {
 
     public void SetColor(ColorSize SizeColor) {
         string Key = ColorKey(SizeColor);
-        // For zero-sized folders all six legend colours become fully transparent instead of being
+        // For Lite folders all six legend colours become fully transparent instead of being
         // looked up.
         if (Key == null) {
             BottomLeftColor = MiddleLeftColor = TopLeftColor = BottomRightColor = MiddleRightColor = TopRightColor = System.Windows.Media.Color.FromArgb(0,0,0,0);

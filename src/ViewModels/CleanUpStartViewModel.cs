@@ -1,12 +1,11 @@
 using AT.MIN;
 using DD.classes;
 using DD.Resources;
+using Strings = DD.Resources.Strings;
 using DDCore;
-using DDCore.Localizer;
-using DDCore.Natives;
+using static DDCore.Localizer;
 using Microsoft.WindowsAPICodePack.Shell;
 using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
-using Render.Extensions;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-using DD.classes.license;
 using DD.Resources.Strings;
 using System.ComponentModel;
 using System.Windows;

@@ -5,7 +5,8 @@ using DD.Commands;
 using System.Windows;
 using DDCore;
 using DD.Resources;
-using DD.Resources.Localization;
+using Strings = DD.Resources.Strings;
+using Range = DDCore.Range;
 using AT.MIN;
 using DD.Properties;
 
@@ -52,7 +53,7 @@ namespace DD.ViewModels
 			homeViewModel = home;
 			ScanProperties = properties; 
 
-			MainImageSource = ImageExtension.ImageSourceFromBitmap(Resources.StorageIcon);
+			MainImageSource = ImageExtension.ImageSourceFromBitmap(Properties.Resources.StorageIcon);
 			// This chained assignment sets the local indeterminate flag and both global
 			// progress-bar flags to false.
 			IsIndeterminate = Global.Instance.ProgressBarIsIndeterminate = Global.Instance.ProgressBarVisible = false;
@@ -359,9 +360,9 @@ namespace DD.ViewModels
 
 			// A pending finalization command (quit or home) takes priority. A cancel without one
 			// goes home. In both cases the completion view is skipped.
-			if (UserCancelProcess || Global.Instance.FinalizationCommand != MainCommands.cmdUndefined)
+			if (UserCancelProcess || Global.Instance.FinalizationCommand != MainCommands.cmdNone)
 			{
-				if (Global.Instance.FinalizationCommand != MainCommands.cmdUndefined)
+				if (Global.Instance.FinalizationCommand != MainCommands.cmdNone)
 				{
 					Global.Instance.MainCommand.Execute(Global.Instance.FinalizationCommand);
 					return;

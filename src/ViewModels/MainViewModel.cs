@@ -199,12 +199,13 @@ namespace DD.ViewModels
         void DiskEnumAdd_CallBack(DDCore.DiskInfo disk)
         {
             classes.Utils.ExecuteActionInMainThread( () => {
-                // Reuses the wrapper if this DiskInfo is already listed; Add then still appends
-                // it.
+                // Reuses the wrapper if this DiskInfo is already listed; only a new one is
+                // appended.
                 var item = Global.Instance.DisksList.Find(x => x.dInfo == disk);
-                if (item == null)
+                if (item == null) {
                     item = new classes.DiskInfoWrapper(disk);
-                Global.Instance.DisksList.Add(item);
+                    Global.Instance.DisksList.Add(item);
+                }
                 CurrentViewModel.DiskAdded(item);
                 ReloadDriveList();
             });

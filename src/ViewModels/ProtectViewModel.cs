@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
-using DD.classes.license;
 using System.Security.Principal;
 using DD.Properties;
 

@@ -5,12 +5,11 @@ using System.Windows.Input;
 using DD.Commands;
 using System.ComponentModel;
 using DDCore;
-using DD.Resources.Localization;
 using System.Windows.Media;
 using System.Windows;
 using DD.Properties;
 using DD.Resources;
-using DD.UI.Controls;
+using Strings = DD.Resources.Strings;
 
 namespace DD.ViewModels
 {
@@ -330,7 +329,7 @@ namespace DD.ViewModels
 			MainProgressLabel = Strings.Default_aspx.msg2929;
 			// This sets the field directly, so no PropertyChanged is raised for SourceNameLabel.
 			sourceNameLabel = recoverParams.DiskItem.Label;
-			MainImageSource = ImageExtension.ImageSourceFromBitmap(Resources.StorageIcon);
+			MainImageSource = ImageExtension.ImageSourceFromBitmap(Properties.Resources.StorageIcon);
 
 			SearchBoxVisible = false;
 		}
@@ -533,7 +532,7 @@ namespace DD.ViewModels
 			}
 
 			// With a pending quit or home command the completion view is not shown.
-			if (Global.Instance.FinalizationCommand == MainCommands.cmdUndefined)
+			if (Global.Instance.FinalizationCommand == MainCommands.cmdNone)
 			{
 				RecoverCompleteViewModel viewVM = new RecoverCompleteViewModel(recoverParams);
 				Global.Instance.MainCommand.CompleteProcessWithView(viewVM);

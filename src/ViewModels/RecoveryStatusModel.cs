@@ -1,10 +1,8 @@
 using DD.classes;
 using DDCore;
-using Path = AT.MIN.Path;
 using System.Windows;
 using DD.Properties;
 using DD.Resources;
-using DD.Resources.Localization;
 
 namespace DD.ViewModels
 {

@@ -1,6 +1,6 @@
 namespace DD.ViewModels;
 using DDCore;
-using static DD.classes.Cleanup;
+using DD.classes.Cleanup;
 using System.Collections.Generic;
 
 /// <summary>

@@ -704,7 +704,7 @@ namespace DD.ViewModels
         void SmartOnOff()
         {
             SmartMonEnabled = !SmartMonEnabled;
-            DiskDrill.GA.Telemetry.SendSmartStatusChanged(true);
+            DiskDrill.GA.Telemetry.SendSmartStatusChanged(SmartMonEnabled);
             RegistryHelper.SaveIntValue(Convert.ToInt32(SmartMonEnabled), "UsageSmart");
 
             if (SmartMonEnabled)

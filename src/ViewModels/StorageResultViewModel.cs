@@ -226,9 +226,7 @@ namespace DD.ViewModels
       public bool SideBarEnabled
       {
           get { return (bool)GetValue(SideBarEnabledProperty); }
-          // Raises the notification for IconViewVisible, not SideBarEnabled; only the dependency
-          // property itself reflects this change.
-          set { SetValue(SideBarEnabledProperty, value); OnPropertyChanged("IconViewVisible"); }
+          set { SetValue(SideBarEnabledProperty, value); OnPropertyChanged("SideBarEnabled"); }
       }
   
       public static readonly DependencyProperty IconViewVisibleProperty = DependencyProperty.Register("IconViewVisible", typeof(bool), typeof(StorageResultViewModel), new PropertyMetadata(false));
@@ -342,7 +340,7 @@ namespace DD.ViewModels
           set { SetValue(PathSelectorVisibleProperty, value); OnPropertyChanged("PathSelectorVisible"); }
       }
   
-      public static readonly DependencyProperty PreviewPanelVisibleProperty = DependencyProperty.Register("PreviewPanel", typeof(bool), typeof(StorageResultViewModel));
+      public static readonly DependencyProperty PreviewPanelVisibleProperty = DependencyProperty.Register("PreviewPanelVisible", typeof(bool), typeof(StorageResultViewModel));
       public bool PreviewPanelVisible
       {
           get { return (bool)GetValue(PreviewPanelVisibleProperty); }
@@ -2448,9 +2446,7 @@ namespace DD.ViewModels
       public string ScanNotificationDescr
     {
         get { return (string)GetValue(ScanNotificationDescrProperty); }
-          // Raises ScanNotificationLabel instead of ScanNotificationDescr; only the dependency
-          // property change reaches bindings.
-          set { SetValue(ScanNotificationDescrProperty, value); OnPropertyChanged("ScanNotificationLabel"); }
+          set { SetValue(ScanNotificationDescrProperty, value); OnPropertyChanged("ScanNotificationDescr"); }
       }
 
     public static readonly DependencyProperty ScanNotificationMainActionLabelProperty = DependencyProperty.Register("ScanNotificationMainActionLabel", typeof(string), typeof(StorageResultViewModel));
@@ -2796,6 +2792,9 @@ namespace DD.ViewModels
           }
 
           descriptionMessage += "\n\nДля дальнейшей реконструкции выберите один из следующих вариантов:\n";
+          ClusterParametersSuggested best = gprScanner.SuggestedClusterParameters.OrderByDescending(p => p.numberOfMatchingFiles).FirstOrDefault();
+          ClusterStartSectorSuggested = best != null ? (long)best.start : -1L;
+          ClusterSizeSectorsSuggested = best != null ? (long)best.size : -1L;
           foreach (ClusterParametersSuggested v in gprScanner.SuggestedClusterParameters)
           {
             descriptionMessage += $"\nразмер {v.size}, смещение {v.start} -\t{v.numberOfMatchingFiles} начальных фрагмента видеофайлов";
@@ -3129,7 +3128,7 @@ namespace DD.ViewModels
           {
             DiskDrill.GA.Telemetry.setScanCancledByUserForNewClusterParams();
             GPRProperties.Disk = new DiskInfoWrapper(DisksEnumerator.shared.selected);
-            // Uses the suggested cluster values; with the -1 defaults the rescan is given -1.
+            // Uses the suggested cluster values that match the most video files.
             GPRProperties.ClusterStart = new PropertiesItem { Label = ClusterStartSectorSuggested.ToString(), Value = Convert.ToInt32(ClusterStartSectorSuggested) };
             GPRProperties.ClusterSize  = new PropertiesItem { Label = ClusterSizeSectorsSuggested.ToString(),  Value = Convert.ToInt32(ClusterSizeSectorsSuggested) };
             ResetSession();

@@ -511,7 +511,7 @@ namespace DD.ViewModels
 				var v = value;
 				// The SSH side menu never shows the placeholder. Tips are still hidden below
 				// whenever the requested value is true, even if it was forced to false here.
-				if (SelectedSideMenuItem != null && v && SelectedSideMenuItem.Type == (int)MainViewMode.mStorageSSH)
+				if (SelectedSideMenuItem != null && v && (MainViewMode)SelectedSideMenuItem.Type == MainViewMode.mStorageSSH)
 					v = false;
 				SetValue(EmptyPlaceHolderVisibleProperty, v);
 				if (value && TipsVisible)

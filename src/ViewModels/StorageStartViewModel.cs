@@ -324,7 +324,7 @@ namespace DD.ViewModels
                 TipsVisible = false;
             }
         }
-        public static DependencyProperty SSHEmptyPlaceholderVisibleProperty = DependencyProperty.Register("SHEmptyPlaceholderVisible", typeof(bool), typeof(StorageStartViewModel), new PropertyMetadata(false));
+        public static DependencyProperty SSHEmptyPlaceholderVisibleProperty = DependencyProperty.Register("SSHEmptyPlaceholderVisible", typeof(bool), typeof(StorageStartViewModel), new PropertyMetadata(false));
         public bool SSHEmptyPlaceholderVisible
         {
             get { return (bool)GetValue(SSHEmptyPlaceholderVisibleProperty); }

@@ -99,7 +99,7 @@ namespace DD.Views
         }
         private void StorageInfoView_MainButtonClicked(object sender, EventArgs e)
         {
-            this.ViewModel.SecondaryAction(sender, new HandledEventArgs());
+            this.ViewModel.MainAction(sender, new HandledEventArgs());
         }
 
         private void StorageInfoView_LinkedButtonClicked(object sender, EventArgs e)

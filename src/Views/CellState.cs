@@ -9,6 +9,7 @@ namespace DD.Views
         NotProcessed,
         Processing,
         Good,
-        Bad
+        Bad,
+        BadProcessing
     }
 }

@@ -206,5 +206,20 @@ namespace DD.Views
         {
             ViewModel.SelectedItemChanged(sender, e);            
         }
+
+        private void btnMountImage_Click(object sender, RoutedEventArgs e)
+        {
+            ViewModel.OpenFileAction(sender, new System.ComponentModel.HandledEventArgs());
+        }
+
+        private void btnClear_Click(object sender, RoutedEventArgs e)
+        {
+            ViewModel.ResetAction(sender, new System.ComponentModel.HandledEventArgs());
+        }
+
+        private void StorageInfo_MainButtonClicked(object sender, EventArgs e)
+        {
+            ViewModel.MainAction(sender, new System.ComponentModel.HandledEventArgs());
+        }
     }
 }

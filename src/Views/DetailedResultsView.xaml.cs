@@ -333,7 +333,7 @@ namespace DD.Views
         public void ChangeViewMode(ResultsViewMode mode)
         {
             this.FileIconControl.ChangeListViewStyle(mode);
-            if (mode == ResultsViewMode.rmTreeView)
+            if (mode == ResultsViewMode.rmStructTableView)
             {
                 this.FileListControl.SetCurrentSort();
             }

@@ -6,7 +6,7 @@ namespace DD.Views
     /// Each member is a single bit, so masks combine with OR and are tested with AND. There is no
     /// Flags attribute, so ToString of a combination prints a number. UInt64 is needed because
     /// values reach 2^45: DTSSHMask is 1024^3 * 256 = 2^38 = 274877906944, and the SSH members
-    /// double up to DTSSHPlaceholderMask at 2^45. Bit 0 (value 1) and 2^37 are unused. DTUnknowMask
+    /// double up to DTSSHPlaceholderMask at 2^45. Bit 0 (value 1) maps no disk and 2^37 is unused. DTUnknowMask
     /// is 0 and sets no bit, so HasFlag against it is always true.
     /// </summary>
     public enum DiskTypeMask : UInt64
@@ -188,6 +188,18 @@ namespace DD.Views
         /// Зашифрованный битлокером раздел.
         /// </summary>
         DTBitlockerVolumeMask       = 68719476736,
+        /// <summary>
+        /// Аппаратные диски, внутренние и внешние.
+        /// </summary>
+        DTHWDiskMask                = DTInternalDiskMask | DTExternalDiskMask,
+        /// <summary>
+        /// Аппаратные RAID-массивы и их участники.
+        /// </summary>
+        DTHWRaidMask                = DTSystemRaidMask | DTSystemRaidMemberMask,
+        /// <summary>
+        /// The unused bit 0; no disk maps to it.
+        /// </summary>
+        DTHardwareScriptMask        = 1,
         /// <summary>
         /// Никакого типа.
         /// </summary>

@@ -2,14 +2,11 @@ using DD.ViewModels;
 using DD.classes;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using DD.classes.cleanup;
 using DD.classes.DragModel;
 using System.Windows;
 using System.Windows.Interop;
 using DD.Resources;
 using DDCore;
-using DDCore.CleanUp;
-using DDCore.DriverModel;
 
 namespace DD.Views
 {
@@ -53,7 +50,7 @@ namespace DD.Views
             // allowed.
             switch ((DropState) (e.NewValue))
             {
-                case DropState.NoDrop:
+                case DropState.CannotDrop:
                     break;
 
                 case DropState.CanDrop:

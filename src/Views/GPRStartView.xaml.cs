@@ -1,6 +1,5 @@
 using DD.classes;
 using DD.ViewModels;
-using DD.VolumeContentView;
 using DDCore;
 using System;
 using System.Linq;
@@ -42,7 +41,7 @@ namespace DD.Views
 
         private void StorageInfoView_MainButtonClicked(object sender, EventArgs e)
         {
-            this.ViewModel?.StartAction(sender, null);
+            this.ViewModel?.MainAction(sender, new System.ComponentModel.HandledEventArgs());
         }
 
         private void StorageInfoView_LinkedButtonClicked(object sender, EventArgs e)

@@ -279,6 +279,14 @@ namespace DD.Views
         }
 
 
+        /// <summary>
+        /// The menu item has already stored the disk's new monitoring state through its binding.
+        /// </summary>
+        private void MenuSmartMonitoring_Click(object sender, RoutedEventArgs e)
+        {
+            Global.Instance.MainWindow.SmartChanged();
+        }
+
         private void Hyperlink_RequestNavigate(object sender, System.Windows.Navigation.RequestNavigateEventArgs e)
         {
             Utils.OpenUrl(e.Uri.ToString());

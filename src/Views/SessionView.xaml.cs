@@ -45,11 +45,12 @@ namespace DD.Views
 
         private void btnContinueSession_Click(object sender, RoutedEventArgs e)
         {
-            ViewModel.ContinueSession();
+            Global.Instance.MainCommand.Execute(Commands.MainCommands.cmdLoadSession);
         }
 
         private void OpenSession_Click(object sender, RoutedEventArgs e)
         {
+            Global.Instance.MainCommand.Execute(Commands.MainCommands.cmdOpenSession);
         }
 
         /// <summary>

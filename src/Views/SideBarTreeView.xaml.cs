@@ -1,9 +1,6 @@
 namespace DD.Views
 {
     using DD.ViewModels;
-    using DDCore.Backup;
-    using DDCore.DriveData;
-    using DDCore.EFI;
     using System.Windows;
     using System.Windows.Controls;
 

@@ -1,14 +1,10 @@
 namespace DD.Views;
 
 using DD.ViewModels;
-using DDCore.Partitions;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows;
-using DDCore.DriveData;
 using DDCore;
-using DD.Utilities;
-using DDCore.PreciseCopy;
 
 public partial class SimpleResultsView : BaseView
 {

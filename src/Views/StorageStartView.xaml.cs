@@ -36,7 +36,7 @@ namespace DD.Views
         }
         private void StorageInfoView_MainButtonClicked(object sender, EventArgs e)
         {
-            ViewModel?.StartAction(sender, null);
+            ViewModel?.MainAction(sender, new System.ComponentModel.HandledEventArgs());
         }
 
         private void StorageInfoView_LinkedButtonClicked(object sender, EventArgs e)

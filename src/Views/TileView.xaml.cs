@@ -65,6 +65,9 @@ namespace DD.Views
         public TileView()
         {
             InitializeComponent();
+            // SetIconByType reads the type icons from the tile's own resources.
+            foreach (var key in new[] { "FolderIcon", "DocsIcon", "ArchiveIcon", "VideoIcon", "MusicIcon", "PictureIcon", "OtherIcon" })
+                Resources[key] = Utils.FindImageByName(key);
         }
 
         public AbstractFSObject DataObject
@@ -360,7 +363,7 @@ namespace DD.Views
             //Иконка
             if (minSide <= 60 && minSide >= 24)
             {
-                if ((DataObject?.Name?.Length > 6) || (DataObject?.StringSize.Length >= 6))
+                if ((DataObject?.Name?.Length > 6) || (DataObject?.StringSize().Length >= 6))
                 {
                     SetIconByType();
                     SetColorIcon();

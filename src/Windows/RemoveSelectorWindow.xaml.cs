@@ -12,7 +12,7 @@ using DD.classes;
 using DD.classes.Cleanup;
 using Strings = DD.Resources.Strings.Default_aspx;
 using DDCore;
-using DDCore.Localizer;
+using static DDCore.Localizer;
 
 using Microsoft.Toolkit.Uwp.Notifications;
 

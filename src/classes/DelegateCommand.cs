@@ -1,4 +1,3 @@
-using DD.Native;
 using DDCore;
 using System;
 using System.Windows.Input;

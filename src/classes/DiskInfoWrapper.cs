@@ -10,7 +10,7 @@ using System.Windows.Media;
 using AT.MIN;
 using DD.Resources.Strings;
 using DDCore;
-using DDCore.Localizer;
+using static DDCore.Localizer;
 using Microsoft.WindowsAPICodePack.Shell;
 using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
 using Microsoft.Win32;

@@ -1,4 +1,5 @@
 using DD.Views;
+using DD.classes.DragModel;
 using DDCore;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Windows.Media;
 using AT.MIN;
 using DDCore;
 using Microsoft.WindowsAPICodePack.Shell;
-using WIC;
 using static DDCore.Localizer;
 
 namespace DD.classes

@@ -22,6 +22,10 @@ namespace DD.classes
         ntGprMemoryLimitExceeded,
         ntGprSkipEmptyClusters,
         ntBackupRisk,
-        ntBackupBestResults
+        ntBackupBestResults,
+        ntGprFrameLimitExceeded,
+        ntGprVideoSectionsMissing,
+        ntGprFtypNonAligned,
+        ntGprCameraTypeIssues
     }
 }

@@ -65,7 +65,7 @@ namespace DD.classes {
             }
         }
 
-        public static int GetIntValue(string name, int defaultvalue) {
+        public static int GetIntValue(string name, int defaultvalue = 0) {
             RegistryKey regkey = GetRegKey(SettingsPath);
             if (regkey != null) {
                 int value = (int)regkey.GetValue(name, defaultvalue);

@@ -22,9 +22,8 @@ namespace DD.classes
 
         public String Flag
         {
-            // Literal "0x00" plus unpadded hex, so flags 0x32 give "0x0032" and 0x1234 give
-            // "0x001234".
-            get => "0x00" + Attribute.StatusFlags.ToString("X");
+            // Four-digit hex: flags 0x32 give "0x0032".
+            get => "0x" + Attribute.StatusFlags.ToString("X4");
         }
 
         public String StatusFlagsStrValue

@@ -8,13 +8,13 @@ using Microsoft.Win32;
 
 namespace DD.classes
 {
-    public class StringExtension
+    public static class StringExtension
     {
         [DllImport("Shlwapi.dll", CharSet = CharSet.Auto)]
         public static extern Int64 StrFormatByteSize(
             UInt64 fileSize, [MarshalAs(UnmanagedType.LPTStr)] StringBuilder buffer, Int32 bufferSize);
 
-        public static string StringFromSize(UInt64 size)
+        public static string StringFromSize(this UInt64 size)
         {
             // Capacity is passed as the buffer size, so the native call writes at most 11
             // characters here.
@@ -23,6 +23,8 @@ namespace DD.classes
             return sb.ToString();
         }
 
+
+        public static System.Windows.Media.Color ColorFromHexString(this string hex) => (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(hex);
 
         static readonly string[] SizeSuffixes = 
                    { "bytes", "KB", "MB", "GB", "TB", "PB", "EB", "ZB", "YB" };

@@ -1,4 +1,4 @@
-namespace RENLAVO.Resources.Strings {
+namespace DD.Resources.Strings {
     using System;
     
     

@@ -1,0 +1,477 @@
+// Stands in for the engine assembly DDCore: the machine's volumes and attached image files as disks, watched for changes.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Claunia.PropertyList;
+
+namespace DDCore
+{
+    public class DiskInfo
+    {
+        internal string rawPath;      // file or device whose bytes are this disk's bytes
+        internal bool gone, unreachable;
+        internal string sshHost; internal int sshPort;
+
+        public string label { get; internal set; }
+        public string diskUID { get; internal set; }
+        public string DevicePath { get; internal set; }
+        public string VolumeDosPath { get; internal set; }
+        public string bus { get; internal set; }
+        public string serial { get; internal set; }
+        public string vendor { get; internal set; }
+        public string productId { get; internal set; }
+        public string productRevision { get; internal set; }
+        public ulong size { get; internal set; }
+        public ulong freeSize { get; internal set; }
+        public ulong offset { get; internal set; }
+        public ulong badBlocks { get; internal set; }
+        public int sectorSize { get; internal set; } = 512;
+        public int physicalNumber { get; internal set; } = -1;
+        public DiskType diskType { get; internal set; }
+        public FSType fsType { get; internal set; }
+        public bool isHidden { get; internal set; }
+        public bool isReadOnly { get; internal set; }
+        public bool canMakeReadOnly => diskType == DiskType.DiskImage;
+        public bool canProtected => VolumeDosPath != null && !isReadOnly;
+        public bool isProtected => canProtected && vaultConf.isActive && DisksEnumerator.shared.isVaultServiceActive;
+        public bool isEncrypted { get; internal set; }
+        public bool isCorruptedRaid => false;
+        public bool canQuickScan => VolumeDosPath != null;
+        public bool isSSH => diskType == DiskType.SSH;
+        public ConcurrentDictionary<string, object> extraInfo { get; } = new ConcurrentDictionary<string, object>();
+
+        internal DiskInfo parentDisk;
+        internal readonly List<DiskInfo> childList = new List<DiskInfo>();
+        public DiskInfo[] parents => parentDisk == null ? new DiskInfo[0] : new[] { parentDisk };
+        public List<DiskInfo> allParents { get { var l = new List<DiskInfo>(); for (var p = parentDisk; p != null; p = p.parentDisk) l.Add(p); return l; } }
+        public DiskInfo[] children { get { lock (childList) return childList.ToArray(); } }
+        public List<DiskInfo> allChildren => children.SelectMany(c => new[] { c }.Concat(c.allChildren)).ToList();
+        public DiskInfo firstParent => parentDisk;
+        public DiskInfo lastChildRaid => null;
+        /// <summary>The containing disk: the topmost parent, or itself.</summary>
+        public DiskInfo disk { get { var d = this; while (d.parentDisk != null) d = d.parentDisk; return d; } }
+
+        public bool isBoot() => VolumeDosPath != null && string.Equals(Path.GetPathRoot(Environment.SystemDirectory), VolumeDosPath, StringComparison.OrdinalIgnoreCase);
+        public bool isSystem() => isBoot();
+        public bool removed()
+        {
+            if (gone) return true;
+            if (sshHost != null) return unreachable;
+            if (VolumeDosPath != null) { try { return !new DriveInfo(VolumeDosPath).IsReady; } catch (Exception) { return true; } }
+            return rawPath != null && !File.Exists(disk.rawPath);
+        }
+        public bool haveDataBase() => File.Exists(autosavedScanFileName);
+
+        public ScanType[] availableScanMethods()
+        {
+            if (rawPath == null && VolumeDosPath == null) return null;
+            var l = new List<ScanType>();
+            if (rawPath != null) l.AddRange(new[] { ScanType.Photo, ScanType.stLost });
+            if (canQuickScan) l.AddRange(new[] { ScanType.stQuick, ScanType.SessionScan });
+            l.AddRange(new[] { ScanType.stMega, ScanType.stDeep });
+            return l.ToArray();
+        }
+
+        public string autosavedScanFileName => Path.Combine(DDSettings.workspacePath, "Sessions", fixFileName(diskUID ?? label ?? "disk") + ".ddscan");
+
+        public static string fixFileName(string name)
+        {
+            var sb = new StringBuilder();
+            foreach (char c in name ?? "") sb.Append(Path.GetInvalidFileNameChars().Contains(c) || c == ':' || c == '\\' || c == '/' ? '_' : c);
+            return sb.ToString();
+        }
+
+        int gpr(string key)
+        {
+            if (extraInfo.TryGetValue("ExtraGprDiskInfo", out object o) && o is NSDictionary d && d.ContainsKey(key) && d[key] is NSNumber n) return n.ToInt();
+            return -1;
+        }
+        public int GprCameraType => gpr("CameraType");
+        public int GprSectorsPerCluster => gpr("ClusterSize");
+        public int GprClusterStartSector => gpr("ClusterStart");
+
+        VaultConfig _vault;
+        public VaultConfig vaultConf => _vault ??= VaultConfig.load(this);
+        public Tuple<int, int, int, long> vaultStats => vaultConf.stats();
+
+        SmartInfoWrapper _smart;
+        public SmartInfoWrapper smartInfo => diskType == DiskType.SSH ? null : (_smart ??= new SmartInfoWrapper(this));
+
+        /// <summary>Opens this disk's raw bytes (position 0 = its first byte), or throws.</summary>
+        internal Stream openRaw()
+        {
+            if (rawPath == null) throw new IOException("The source cannot be read byte by byte");
+            return new RawStream(rawPath, (long)offset, (long)size);
+        }
+
+        /// <summary>Sets or clears read-only on an attached image file.</summary>
+        public bool setReadOnly(bool readOnly)
+        {
+            if (!canMakeReadOnly) return false;
+            try { new FileInfo(rawPath).IsReadOnly = readOnly; isReadOnly = readOnly; return true; }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { Logger.Info(e.Message); return false; }
+        }
+
+        /// <summary>Reconnects an SSH source; the callback gets null when the server answers, else the socket error.</summary>
+        public void connectSSH(Action<string> callback)
+        {
+            ThreadPool.QueueUserWorkItem(_ =>
+            {
+                string err = null;
+                if (sshHost != null) { string answer = SSHConnection.probe(sshHost, sshPort, out bool ok); if (!ok) err = answer; }
+                else if (removed()) err = label + " is not available";
+                if (sshHost != null) unreachable = err != null;
+                callback?.Invoke(err);
+            });
+        }
+
+        public void ping()
+        {
+            if (sshHost == null) return;
+            ThreadPool.QueueUserWorkItem(_ => { SSHConnection.probe(sshHost, sshPort, out bool ok); unreachable = !ok; });
+        }
+
+        public override string ToString() => label;
+    }
+
+    public class DisksEnumerator
+    {
+        public static DisksEnumerator shared = new DisksEnumerator();
+
+        readonly List<DiskInfo> list = new List<DiskInfo>();
+        SynchronizationContext ctx;
+        Timer timer;
+        bool vaultActive;
+
+        public Action detectionStartCallback { get; set; }
+        public Action detectionEndCallback { get; set; }
+        public Action<DiskInfo> addedCallback { get; set; }
+        public Action<DiskInfo> removedCallback { get; set; }
+        public Action<DiskInfo> changedCallback { get; set; }
+        public DiskInfo selected { get; set; }
+
+        DisksEnumerator() { vaultActive = File.Exists(vaultFlagPath); }
+
+        static string vaultFlagPath => Path.Combine(DDSettings.workspacePath, "vault.service");
+
+        void post(Action a)
+        {
+            if (a == null) return;
+            if (ctx != null) ctx.Post(_ => a(), null); else a();
+        }
+
+        public List<DiskInfo> disks() { lock (list) return list.ToList(); }
+
+        public DiskInfo getDiskByUID(string uid) => disks().SelectMany(d => new[] { d }.Concat(d.allChildren)).FirstOrDefault(d => d.diskUID == uid);
+
+        /// <summary>Lists the ready volumes now, then checks every two seconds for volumes that come or go.</summary>
+        public void startWatch()
+        {
+            ctx = SynchronizationContext.Current;
+            post(detectionStartCallback);
+            foreach (var d in scanVolumes()) add(d);
+            post(detectionEndCallback);
+            timer ??= new Timer(_ => poll(), null, 2000, 2000);
+        }
+
+        static List<DiskInfo> scanVolumes()
+        {
+            var r = new List<DiskInfo>();
+            foreach (var di in DriveInfo.GetDrives())
+            {
+                try
+                {
+                    if (!di.IsReady) continue;
+                    if (!OperatingSystem.IsWindows() && di.DriveType != DriveType.Fixed && di.DriveType != DriveType.Removable) continue;
+                    r.Add(volume(di));
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { }
+            }
+            return r;
+        }
+
+        static DiskInfo volume(DriveInfo di)
+        {
+            string root = di.RootDirectory.FullName;
+            var d = new DiskInfo
+            {
+                label = string.IsNullOrEmpty(di.VolumeLabel) ? root : di.VolumeLabel + " (" + root.TrimEnd('\\') + ")",
+                diskUID = "vol:" + root + ":" + di.TotalSize,
+                VolumeDosPath = root,
+                DevicePath = OperatingSystem.IsWindows() ? @"\\.\" + root.TrimEnd('\\') : root,
+                rawPath = OperatingSystem.IsWindows() ? @"\\.\" + root.TrimEnd('\\') : null,
+                size = (ulong)di.TotalSize,
+                freeSize = (ulong)di.TotalFreeSpace,
+                diskType = di.DriveType == DriveType.Network ? DiskType.Network : DiskType.Volume,
+                fsType = fsTypeOf(di.DriveFormat),
+                bus = di.DriveType.ToString(),
+                isReadOnly = false,
+            };
+            d.extraInfo["ExtraInfoIsRemovableKey"] = di.DriveType == DriveType.Removable;
+            return d;
+        }
+
+        static FSType fsTypeOf(string name)
+        {
+            switch ((name ?? "").ToUpperInvariant())
+            {
+                case "NTFS": return FSType.NTFS;
+                case "FAT": case "FAT16": case "MSDOS": return FSType.FAT;
+                case "FAT32": case "VFAT": return FSType.FAT32;
+                case "EXFAT": return FSType.exFAT;
+                case "REFS": return FSType.ReFS;
+                case "CDFS": case "ISO9660": case "UDF": return FSType.FSTypeISO9660;
+                case "EXT2": case "EXT3": case "EXT4": return FSType.EXT;
+                default: return FSType.FS_Partitional;
+            }
+        }
+
+        void add(DiskInfo d)
+        {
+            lock (list) list.Add(d);
+            post(() => addedCallback?.Invoke(d));
+        }
+
+        internal void changed(DiskInfo d) => post(() => changedCallback?.Invoke(d));
+
+        void remove(DiskInfo d)
+        {
+            lock (list) list.Remove(d);
+            d.gone = true;
+            if (selected == d || (selected != null && selected.disk == d)) selected = null;
+            post(() => removedCallback?.Invoke(d));
+        }
+
+        void poll()
+        {
+            var now = scanVolumes();
+            List<DiskInfo> old = disks();
+            foreach (var d in old.Where(o => o.VolumeDosPath != null && o.diskType != DiskType.DiskImage))
+            {
+                var n = now.FirstOrDefault(x => x.diskUID == d.diskUID);
+                if (n == null) remove(d);
+                else if (n.freeSize != d.freeSize) { d.freeSize = n.freeSize; post(() => changedCallback?.Invoke(d)); }
+            }
+            lock (detached) detached.IntersectWith(now.Select(x => x.diskUID));
+            foreach (var n in now.Where(x => old.All(o => o.diskUID != x.diskUID) && !isDetached(x.diskUID))) add(n);
+            foreach (var d in old.Where(o => o.diskType == DiskType.DiskImage && !File.Exists(o.rawPath))) remove(d);
+        }
+
+        /// <summary>Attaches an image file: a disk of type DiskImage whose bytes are the file's bytes.</summary>
+        public bool attachImage(string path)
+        {
+            if (!File.Exists(path)) return false;
+            string full = Path.GetFullPath(path);
+            if (disks().Any(d => d.rawPath == full)) return true;
+            var fi = new FileInfo(full);
+            var d = new DiskInfo
+            {
+                label = fi.Name,
+                diskUID = "img:" + full,
+                DevicePath = full,
+                rawPath = full,
+                size = (ulong)fi.Length,
+                diskType = DiskType.DiskImage,
+                fsType = FSType.Physical,
+                isReadOnly = fi.IsReadOnly,
+                bus = "Image",
+            };
+            d.extraInfo["ExtraInfoIsRemovableKey"] = false;
+            add(d);
+            return true;
+        }
+
+        readonly HashSet<string> detached = new HashSet<string>();
+        bool isDetached(string uid) { lock (detached) return detached.Contains(uid); }
+
+        /// <summary>Removes a disk from the list; a volume stays out until it is unplugged and comes back.</summary>
+        public void DetachDisk(DiskInfo d)
+        {
+            if (d == null) return;
+            if (d.VolumeDosPath != null) lock (detached) detached.Add(d.diskUID);
+            if (d.parentDisk != null)
+            {
+                lock (d.parentDisk.childList) d.parentDisk.childList.Remove(d);
+                d.gone = true;
+                post(() => changedCallback?.Invoke(d.parentDisk));
+                return;
+            }
+            remove(d);
+        }
+
+        /// <summary>Adds a partition found inside a disk as its child.</summary>
+        internal DiskInfo addChild(DiskInfo parent, string label, ulong offset, ulong size, FSType fs)
+        {
+            var c = new DiskInfo
+            {
+                label = label, diskUID = parent.diskUID + "@" + offset, DevicePath = parent.DevicePath, rawPath = parent.rawPath,
+                size = size, offset = offset + parent.offset, diskType = DiskType.Partition, fsType = fs, parentDisk = parent, isReadOnly = true,
+            };
+            lock (parent.childList)
+            {
+                if (parent.childList.Any(x => x.offset == c.offset)) return null;
+                parent.childList.Add(c);
+            }
+            post(() => changedCallback?.Invoke(parent));
+            return c;
+        }
+
+        public void refreshDisks(DiskInfo disk, Action<string, DiskInfo> callback)
+        {
+            ThreadPool.QueueUserWorkItem(_ =>
+            {
+                string err = null;
+                if (disk != null && disk.VolumeDosPath != null && !disk.isSSH)
+                {
+                    try { var di = new DriveInfo(disk.VolumeDosPath); disk.freeSize = (ulong)di.TotalFreeSpace; disk.size = (ulong)di.TotalSize; }
+                    catch (Exception e) { err = e.Message; }
+                }
+                else if (disk != null && disk.isSSH) { err = SSHConnection.probe(disk.sshHost, disk.sshPort, out bool ok); if (ok) err = null; }
+                else if (disk != null && disk.rawPath != null && !File.Exists(disk.disk.rawPath)) err = "The source is not available";
+                post(() => callback?.Invoke(err, disk));
+            });
+        }
+
+        /// <summary>Opens a TCP connection to host:port; on an answer adds an SSH source disk.</summary>
+        public void connectSHH(string host, ushort port, string user, string pwd, bool save, Action<string, DiskInfo> callback)
+        {
+            var c = SynchronizationContext.Current;
+            ThreadPool.QueueUserWorkItem(_ =>
+            {
+                string answer = SSHConnection.probe(host, port, out bool ok);
+                DiskInfo d = null;
+                if (ok)
+                {
+                    if (save) SSHConnection.savePass(new Uri("ssh://" + host + ":" + port), user, pwd);
+                    d = new DiskInfo { label = user + "@" + host, diskUID = "ssh:" + user + "@" + host + ":" + port, DevicePath = "ssh://" + host + ":" + port, diskType = DiskType.SSH, bus = "SSH", sshHost = host, sshPort = port };
+                    d.extraInfo["ExtraSSHReadableInfo"] = new[]
+                    {
+                        new Dictionary<string, string> { { "title", "Host" }, { "value", host + ":" + port } },
+                        new Dictionary<string, string> { { "title", "Server" }, { "value", answer } },
+                    };
+                    add(d);
+                }
+                Action a = () => callback?.Invoke(ok ? null : answer, d);
+                if (c != null) c.Post(__ => a(), null); else a();
+            });
+        }
+
+        public bool isVaultServiceActive => vaultActive;
+
+        public bool activateVaultService()
+        {
+            try { File.WriteAllText(vaultFlagPath, DateTime.Now.ToString("o")); vaultActive = true; }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { Logger.Info(e.Message); }
+            return vaultActive;
+        }
+
+        public void deactivateVaultService()
+        {
+            try { File.Delete(vaultFlagPath); vaultActive = false; }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { Logger.Info(e.Message); }
+        }
+
+        public static void cleanUp()
+        {
+            shared.timer?.Dispose();
+            shared.timer = null;
+            Scanner.shared.cancelScan();
+        }
+
+        public static void GCCollect() => GC.Collect();
+    }
+
+    public static class SSHConnection
+    {
+        static string passFile => Path.Combine(DDSettings.workspacePath, "ssh.plist");
+
+        /// <summary>Connects to host:port and returns the server's first line, or the socket error.</summary>
+        internal static string probe(string host, int port, out bool ok)
+        {
+            ok = false;
+            try
+            {
+                using var tcp = new TcpClient();
+                if (!tcp.ConnectAsync(host, port).Wait(10000)) return "Connection timed out";
+                ok = true;
+                var s = tcp.GetStream();
+                s.ReadTimeout = 5000;
+                var buf = new byte[256];
+                int n = 0;
+                try { n = s.Read(buf, 0, buf.Length); } catch (IOException) { }
+                return Encoding.ASCII.GetString(buf, 0, n).Trim();
+            }
+            catch (AggregateException e) { return (e.InnerException ?? e).Message; }
+            catch (Exception e) when (e is SocketException || e is ArgumentException || e is IOException) { return e.Message; }
+        }
+
+        internal static void savePass(Uri uri, string user, string pwd)
+        {
+            try
+            {
+                var d = File.Exists(passFile) ? (NSDictionary)PropertyListParser.Parse(passFile) : new NSDictionary();
+                d[user + "@" + uri.Host + ":" + uri.Port] = new NSString(pwd ?? "");
+                PropertyListParser.SaveAsXml(d, new FileInfo(passFile));
+            }
+            catch (Exception e) { Logger.Info(e.Message); }
+        }
+
+        public static string savedPass(Uri uri, string user)
+        {
+            try
+            {
+                if (!File.Exists(passFile)) return null;
+                var d = (NSDictionary)PropertyListParser.Parse(passFile);
+                return d.ObjectForKey(user + "@" + uri.Host + ":" + uri.Port)?.ToString();
+            }
+            catch (Exception e) { Logger.Info(e.Message); return null; }
+        }
+    }
+
+    /// <summary>Reads a file or a device in whole aligned blocks (devices accept nothing else), as a window [start, start+length).</summary>
+    internal class RawStream : Stream
+    {
+        const int Align = 4096;
+        readonly FileStream fs; readonly long start, length; long pos;
+        public RawStream(string path, long start, long length)
+        {
+            fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 0);
+            this.start = start;
+            this.length = length > 0 ? length : fs.Length - start;
+        }
+        public override bool CanRead => true;
+        public override bool CanSeek => true;
+        public override bool CanWrite => false;
+        public override long Length => length;
+        public override long Position { get => pos; set => pos = Math.Max(0, Math.Min(value, length)); }
+        public override void Flush() { }
+        public override int Read(byte[] buffer, int offset, int count)
+        {
+            count = (int)Math.Min(count, length - pos);
+            if (count <= 0) return 0;
+            long abs = start + pos, from = abs / Align * Align;
+            int skip = (int)(abs - from), span = (skip + count + Align - 1) / Align * Align;
+            var tmp = new byte[span];
+            fs.Position = from;
+            int got = 0, n;
+            while (got < span && (n = fs.Read(tmp, got, span - got)) > 0) got += n;
+            int r = Math.Max(0, Math.Min(count, got - skip));
+            Array.Copy(tmp, skip, buffer, offset, r);
+            pos += r;
+            return r;
+        }
+        public override long Seek(long offset, SeekOrigin origin)
+        {
+            Position = origin == SeekOrigin.Begin ? offset : origin == SeekOrigin.Current ? pos + offset : length + offset;
+            return pos;
+        }
+        public override void SetLength(long value) => throw new NotSupportedException();
+        public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
+        protected override void Dispose(bool disposing) { if (disposing) fs.Dispose(); base.Dispose(disposing); }
+    }
+}
