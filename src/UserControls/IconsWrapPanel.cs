@@ -67,6 +67,8 @@ namespace DD.UserControls
                 offset = Math.Max(0, extent.Height - viewport.Height);
             ScrollOwner?.InvalidateScrollInfo();
 
+            // InternalChildren is read first so that the generator is set up for this panel.
+            UIElementCollection children = InternalChildren;
             IItemContainerGenerator generator = ItemContainerGenerator;
             int first = (int)(offset / ItemHeight) * perRow;
             int last = double.IsInfinity(viewport.Height) ? count - 1 : Math.Min(count - 1, ((int)((offset + viewport.Height) / ItemHeight) + 1) * perRow - 1);

@@ -1,6 +1,7 @@
 // One node of a TreeList: wraps a model object (Tag), keeps its child nodes and mirrors the
 // changes of the children source into the tree's rows.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -168,6 +169,13 @@ namespace DD.UserControls
 
         private void ChildrenChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            // A collapsed node has no child rows; it only learns whether it can be expanded.
+            if (!_isExpanded)
+            {
+                HasChildren = sender is ICollection && ((ICollection)sender).Count > 0;
+                OnPropertyChanged("IsExpandable");
+                return;
+            }
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:

@@ -198,6 +198,15 @@ namespace DD.UserControls
             }
         }
 
+        /// <summary>
+        /// The selection of the list in view becomes the view model's selected item.
+        /// </summary>
+        private void List_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (((ListView)sender).IsVisible && DataContext is StorageResultViewModel)
+                ((StorageResultViewModel)DataContext).SelectedItem = ((ListView)sender).SelectedItem as AbstractFSObject;
+        }
+
         private void GridViewColumnHeader_Click(object sender, RoutedEventArgs e)
         {
             GridViewColumnHeader header = e.OriginalSource as GridViewColumnHeader;

@@ -21,6 +21,11 @@ namespace DD.classes
 		/// </summary>
 		private const long MaxThumbSourceSize = 64L * 1024 * 1024;
 
+		/// <summary>
+		/// The cache starts over when it holds this many thumbnails.
+		/// </summary>
+		private const int MaxCachedThumbs = 500;
+
 		public static void ClearThumbCache()
 		{
 			lock (thumbCache)
@@ -63,6 +68,8 @@ namespace DD.classes
 					image.Freeze();
 					lock (thumbCache)
 					{
+						if (thumbCache.Count >= MaxCachedThumbs)
+							thumbCache.Clear();
 						thumbCache[item] = image;
 					}
 					return image;

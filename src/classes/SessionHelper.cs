@@ -8,21 +8,21 @@ using DDCore;
 namespace DD.classes
 {
     /// <summary>
-    /// The list of recent scan sessions, kept as XML in the settings key "RecentSessions": find,
+    /// The list of recent scan sessions, kept as XML in a file of the workspace folder: find,
     /// add or update, remove, and record the session that was just saved.
     /// </summary>
     public static class SessionHelper
     {
-        const string RegName = "RecentSessions";
+        static string ListPath => Path.Combine(DDSettings.workspacePath, "RecentSessions.xml");
         static readonly XmlSerializer serializer = new XmlSerializer(typeof(List<SessionInfo>));
 
         public static List<SessionInfo> LoadLastSessions()
         {
             try
             {
-                string xml = RegistryHelper.GetStringValue(RegName, null);
-                if (!string.IsNullOrEmpty(xml))
-                    return (List<SessionInfo>)serializer.Deserialize(new StringReader(xml));
+                if (File.Exists(ListPath))
+                    using (var reader = File.OpenRead(ListPath))
+                        return (List<SessionInfo>)serializer.Deserialize(reader);
             }
             catch (Exception e)
             {
@@ -35,9 +35,8 @@ namespace DD.classes
         {
             try
             {
-                var writer = new StringWriter();
-                serializer.Serialize(writer, list);
-                RegistryHelper.SaveStringValue(writer.ToString(), RegName);
+                using (var writer = File.Create(ListPath))
+                    serializer.Serialize(writer, list);
             }
             catch (Exception e)
             {

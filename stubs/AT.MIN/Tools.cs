@@ -1,5 +1,5 @@
 // Stands in for the C-style printf port: %[n$][flags][width][.precision][length]type with types
-// s c d i u x X f F and %%, flags - + space # 0, widths and precisions (also *), positional arguments.
+// s (and @) c d i u x X f F and %%, flags - + space # 0, widths and precisions (also *), positional arguments.
 using System;
 using System.Globalization;
 using System.Numerics;
@@ -9,7 +9,7 @@ namespace AT.MIN
 {
     public static class Tools
     {
-        static readonly Regex Spec = new Regex(@"%(?:(\d+)\$)?([-+ #0']*)(\*|\d+)?(?:\.(\*|\d*))?(hh|h|ll|l|L|q|j|z|t|I64|I32|I)?([scdiuxXfF%])");
+        static readonly Regex Spec = new Regex(@"%(?:(\d+)\$)?([-+ #0']*)(\*|\d+)?(?:\.(\*|\d*))?(hh|h|ll|l|L|q|j|z|t|I64|I32|I)?([scdiuxXfF%@])");
 
         public static string sprintf(string format, params object[] parameters)
         {
@@ -36,6 +36,7 @@ namespace AT.MIN
                 switch (type)
                 {
                     case 's':
+                    case '@':
                         body = arg?.ToString() ?? "";
                         if (precision >= 0 && precision < body.Length) body = body.Substring(0, precision);
                         numeric = false;

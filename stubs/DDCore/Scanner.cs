@@ -67,7 +67,9 @@ namespace DDCore
             var disk = DisksEnumerator.shared.selected;
             var session = SessionManager.shared;
             bool lostOnly = type == ScanType.stLost || type == ScanType.FindLostPartition;
-            bool resume = canResume && type == resumeType;
+            // The app resumes a paused all-methods scan with stDeep: it continues as the scan that was paused.
+            bool resume = canResume && (type == resumeType || (type == ScanType.stDeep && resumeType == ScanType.stMega));
+            if (resume) type = resumeType;
             if (resume && (type == ScanType.stMega || type == ScanType.stDeep) && !walkDone) resume = false;
             if (!resume) { resumeOffset = 0; walkDone = false; watch.Reset(); }
             if (!resume && !lostOnly) { session.clearFound(); session.rebuild(); }

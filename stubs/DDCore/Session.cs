@@ -47,7 +47,7 @@ namespace DDCore
         public NSDictionary statistics { get; internal set; }
         public string currentSaveFilename { get; private set; }
         public long totalFiles { get { lock (sync) return found.Count; } }
-        public ulong totalSize { get { lock (sync) return (ulong)found.Sum(f => (decimal)f.size); } }
+        public ulong totalSize { get; private set; }
         public ulong selectedFiles { get; private set; }
         public ulong selectedSize { get; private set; }
         public ulong selectedSizeVault { get; private set; }
@@ -142,7 +142,7 @@ namespace DDCore
         /// <summary>Drops the found files; objects still held elsewhere no longer count in the selection.</summary>
         internal void clearFound()
         {
-            lock (sync) { foreach (var f in found) f.owner = null; found = new List<AbstractFile>(); lostParts.Clear(); }
+            lock (sync) { foreach (var f in found) f.owner = null; found = new List<AbstractFile>(); lostParts.Clear(); totalSize = 0; }
             selectedFiles = selectedSize = selectedSizeVault = 0;
             selCache = null;
         }
@@ -166,18 +166,18 @@ namespace DDCore
             var f = new AbstractFile { Name = name, size = size, date = date, sourcePath = source, rawOffset = rawOffset, carved = rawOffset >= 0, group = group, IsSystem = system, owner = this };
             f.dir = dir ?? "";
             f.partitionName = partition;
-            lock (sync) found.Add(f);
+            lock (sync) { found.Add(f); totalSize += size; }
             saveRequired = true;
             return f;
         }
 
         internal void addLostPartition(string name) { lock (sync) if (!lostParts.Contains(name)) lostParts.Add(name); }
 
-        bool passes(AbstractFile f, HashSet<(ulong, string)> existing)
+        bool passes(AbstractFile f, HashSet<(ulong, string)> existing, HashSet<string> exts)
         {
             string ext = extOf(f);
             if (filterGroup != FileGroupType.fgAll && f.fileGroupType != filterGroup) return false;
-            if (filterExts != null && filterExts.Length > 0 && filterExts.Contains(ext) == filterExtsExclude) return false;
+            if (exts != null && exts.Count > 0 && exts.Contains(ext) == filterExtsExclude) return false;
             if (filterDateMin != null && (f.date == null || f.date < filterDateMin)) return false;
             if (filterDateMax != null && (f.date == null || f.date > filterDateMax)) return false;
             if (filterSizeMin != null && f.size < filterSizeMin) return false;
@@ -211,7 +211,8 @@ namespace DDCore
             var r = new AbstractFolder { Name = "" };
             var p = new AbstractFolder { Name = "" };
             var dirs = new Dictionary<string, AbstractFolder>(StringComparer.OrdinalIgnoreCase);
-            foreach (var f in l.Where(f => passes(f, existing)))
+            var exts = filterExts?.Select(e => (e ?? "").TrimStart('.').ToLowerInvariant()).ToHashSet();
+            foreach (var f in l.Where(f => passes(f, existing, exts)))
             {
                 string key = f.group;
                 if (!dirs.TryGetValue(key, out var d)) { d = new AbstractFolder { Name = f.group }; r.add(d); dirs[key] = d; }
