@@ -1,5 +1,5 @@
-// The clean-up job on a temporary folder: scan totals and large-file lists, then removal for good,
-// move, and an item that can't be removed.
+// The clean-up job on a temporary folder: a custom folder's size, scan totals and large-file lists,
+// then removal for good, move, an item that can't be removed, and a stopped removal.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +15,7 @@ namespace DD.Tests
 {
     public class CleanupTests : IDisposable
     {
-        const long MiB = 1 << 20;
+        const long MiB = 1 << 20, Total = 10 + 100 * MiB + 100 * MiB - 1 + 20 + 150 * MiB + 5;
         readonly TempDir dir = new TempDir(), outside = new TempDir();
 
         public CleanupTests()
@@ -45,7 +45,7 @@ namespace DD.Tests
             Assert.Null(error);
             var root = scanner.rootFolder;
             // Links are not followed, so nothing is counted twice.
-            Assert.Equal((ulong)(10 + 100 * MiB + 100 * MiB - 1 + 20 + 150 * MiB + 5), root.size);
+            Assert.Equal((ulong)Total, root.size);
             Assert.Equal(6, root.allCount);
             var sub = scanner.FoldersDictionary[dir["sub"]];
             Assert.Equal((ulong)(20 + 150 * MiB + 5), sub.size);
@@ -71,12 +71,12 @@ namespace DD.Tests
 
             FileOperation.CalculateFolderSize(folder);
 
-            Assert.Equal((ulong)(10 + 100 * MiB + 100 * MiB - 1 + 20 + 150 * MiB + 5 + 7), folder.Size);
+            Assert.Equal((ulong)(Total + 7), folder.Size);
             folder.CancelToken = new System.Threading.CancellationTokenSource();
             folder.CancelToken.Cancel();
             Support.MakeFile(dir.Path, "more.bin", 1);
             FileOperation.CalculateFolderSize(folder);
-            Assert.Equal((ulong)(10 + 100 * MiB + 100 * MiB - 1 + 20 + 150 * MiB + 5 + 7), folder.Size);
+            Assert.Equal((ulong)(Total + 7), folder.Size);
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using Claunia.PropertyList;
 using DD.classes;
 using DDCore;
@@ -47,6 +48,24 @@ namespace DD.Tests
 
             SessionHelper.RemoveSession(list[0]);
             Assert.Equal("/s/two.ddscan", Assert.Single(SessionHelper.LoadLastSessions()).SessionFile);
+        }
+
+        [Fact]
+        public void TheSessionJustSaved_IsRecordedOnceInTheList()
+        {
+            var path = Path.Combine(DDSettings.workspacePath, "Saved.ddscan");
+            using (var done = new ManualResetEventSlim())
+            {
+                SessionManager.shared.saveSession(path, null, e => done.Set());
+                Assert.True(done.Wait(30000));
+            }
+
+            SessionHelper.SaveCurrentSession();
+            SessionHelper.SaveCurrentSession();
+
+            var entry = Assert.Single(SessionHelper.LoadLastSessions());
+            Assert.Equal(path, entry.SessionFile);
+            Assert.InRange(entry.DateTime, DateTime.Now.AddMinutes(-5), DateTime.Now);
         }
 
         [Fact]
