@@ -2048,12 +2048,14 @@ namespace DD.ViewModels
             StartLiveScan();
             break;
           case DDCore.ScanType.stDeep:
+          case DDCore.ScanType.Photo:
             StartDeepScan();
             break;
           case DDCore.ScanType.stLost:
             StartLostPartitionsScan();
             break;
           case DDCore.ScanType.stVault:
+          case DDCore.ScanType.SessionScan:
             StartVaultScan();
             break;
                     case DDCore.ScanType.stGpr:
