@@ -88,6 +88,9 @@ namespace DD
                 }
             }
             ThemesController.ApplyTheme();
+            // The engine settings kept in statics start as the preferences left them.
+            Utils.ChangeAppStatic();
+            Scanner.shared.scanFreeSpaceOnly = RegistryHelper.GetIntValue("DeepScanFreeSpace", 1) == 1;
 
             // Declining the agreement in the welcome window quits the program there.
             if (RegistryHelper.GetIntValue("UserAgreements", 0) == 0)

@@ -47,6 +47,8 @@ namespace DD
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             panPreview.PreviewControl.ClosePreview();
+            // The owner unhooks and closes the window itself later, so a close by hand is held off.
+            e.Cancel = OnUnfastenClosing != null;
             OnUnfastenClosing?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -241,7 +241,7 @@ namespace DD
 
         /// <summary>
         /// Controls are re-enabled even on failure so the user can retry. The success view appears
-        /// only if the helper left the app activated.
+        /// only if the helper left the app activated; otherwise the refusal is reported.
         /// </summary>
         public void OnActivationComplete(object sender, EventArgs e)
         {
@@ -249,6 +249,10 @@ namespace DD
             if (ActivationHelper.IsActivated == true)
             {
                 ActivatingSuccess();
+            }
+            else
+            {
+                Dispatcher.Invoke(() => CustomMessageBox.Show("This activation code was not accepted.", Title, MessageBoxButton.OK, MessageBoxImage.Error));
             }
         }
 

@@ -232,6 +232,10 @@ namespace DD
 				};
 				base.Dispatcher.Invoke(method, DispatcherPriority.Normal);
 			}
+			else
+			{
+				base.Dispatcher.Invoke(() => CustomMessageBox.Show("This activation code was not accepted.", Title, MessageBoxButton.OK, MessageBoxImage.Error));
+			}
 			// Runs on both success and failure.
 			this.EnableControls(true);
 		}

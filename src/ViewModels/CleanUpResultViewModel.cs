@@ -678,7 +678,8 @@ public class CleanUpResultViewModel : BaseViewModel {
             // because large-files mode has no navigation history.
             defaultRootFolder = RootFolder;
             PreventUpdateTreeMap = true;
-            RootFolder = SelectedLargeFolder;
+            // The list's filter clears the choice when no category has files, so All stands in.
+            RootFolder = SelectedLargeFolder ?? LargeFolders.First();
             ResultView.UpdateVisibilityLargeFolders(false);
             BackwardButtonEnable = ForwardButtonEnable = false;
             EmptyFolderLabel = Default_aspx.msg3654;

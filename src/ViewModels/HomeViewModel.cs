@@ -106,12 +106,16 @@ namespace DD.ViewModels
         void Select(SideMenuItem item, bool force)
         {
             if (item == selectedItem && !force) return;
+            var shown = SelectedViewModel;
+            sideViewCommand.Execute(item);
+            // A refused protection prompt leaves the shown tool; the menu goes back to its item.
+            if (item.Type is MainViewMode m && m == MainViewMode.mProtect && SelectedViewModel == shown)
+                item = selectedItem;
             selectedItem = item;
             foreach (var i in SideMenuCollection)
             {
                 i.IsSelected = i == item;
             }
-            sideViewCommand.Execute(item);
             SelectedViewModel?.SideMenuSelectedItemChanged(item, null);
         }
 

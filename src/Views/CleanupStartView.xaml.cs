@@ -205,6 +205,8 @@ namespace DD.Views
         private void lvDriveList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ViewModel.SelectedItemChanged(sender, e);            
+            // The info panel derives CurrentItem from the new SelectedItem only once it is cleared.
+            StorageInfo.CurrentItem = null;
         }
 
         private void btnMountImage_Click(object sender, RoutedEventArgs e)

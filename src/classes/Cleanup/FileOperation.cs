@@ -20,11 +20,12 @@ namespace DD.classes.Cleanup
         /// </summary>
         public static void CalculateFolderSize(CustomFolder folder)
         {
-            var token = folder.CancelToken?.Token ?? CancellationToken.None;
+            // The source is polled, not its Token: quick-access folders share their loader's, disposed by now.
+            var cancel = folder.CancelToken;
             ulong size = 0;
             foreach (var file in new DirectoryInfo(folder.FullPath).EnumerateFiles("*", Entries(true)))
             {
-                if (token.IsCancellationRequested)
+                if (cancel != null && cancel.IsCancellationRequested)
                     return;
                 size += (ulong)file.Length;
             }
