@@ -671,7 +671,7 @@ public class SessionViewModel : BaseViewModel
         base.BackButtonEnable = false;
         base.HomeButtonVisible = (base.HomeButtonEnable = false);
         base.HelpButtonEnable = (base.HelpButtonVisible = true);
-        base.SecondaryButtonVisible = (base.SecondaryButtonVisible = false);
+        base.SecondaryButtonVisible = (base.SecondaryButtonEnable = false);
         Title = "Disk Drill";
     }
 

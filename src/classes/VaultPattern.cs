@@ -9,11 +9,16 @@ namespace DD.classes
     public class VaultPattern : INotifyPropertyChanged
     {
         private bool files, subfolders, path;
+        private string title;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
         public int index { get; set; }
-        public string Title { get; set; }
+        public string Title
+        {
+            get => title;
+            set { title = value; OnPropertyChanged(nameof(Title)); }
+        }
 
         public bool Files
         {
