@@ -106,7 +106,8 @@ namespace DDCore
                                 if (!stopRequested) walk(disk, Path.Combine(disk.VolumeDosPath, f.TrimStart('\\', '/')), SessionManager.vaultGroup);
                             break;
                         default:
-                            if (disk.VolumeDosPath == null) throw new InvalidOperationException("The source has no folders to read");
+                            // A source without folders (an image, a found partition) is read byte by byte, as the deep scan reads it.
+                            if (disk.VolumeDosPath == null) { carve(disk); break; }
                             walk(disk, disk.VolumeDosPath, SessionManager.existingGroup);
                             break;
                     }
@@ -311,7 +312,7 @@ namespace DDCore
                     var (fs, size) = bootSector(buf, i);
                     if (size == 0) continue;
                     found.Add((at, at + size));
-                    string label = $"{fs} {found.Count} ({at})";
+                    string label = $"Partition {found.Count} ({fs})";
                     DisksEnumerator.shared.addChild(disk, label, (ulong)at, (ulong)size, fs == "NTFS" ? FSType.NTFS : fs == "FAT32" ? FSType.FAT32 : FSType.FAT);
                     SessionManager.shared.addLostPartition(label);
                 }
@@ -362,6 +363,7 @@ namespace DDCore
                     switch (type)
                     {
                         case "ftyp":
+                            if (!g.onUserCluster(at)) break;
                             if (at % 512 != 0) { g.ftypNonAlignedFound++; if (g.IgnoreFtypNonAligned) break; }
                             g.ftypFound++;
                             g.ftypAt.Add(at);
@@ -413,6 +415,9 @@ namespace DDCore
         internal GprScanner(DiskInfo d) { cameraTypeSelectedByUser = (CameraType)d.GprCameraType; userCluster = d.GprSectorsPerCluster; userStart = d.GprClusterStartSector; }
         readonly int userCluster, userStart;
 
+        /// <summary>True when byte p starts a cluster of the layout the user chose; always true when none is chosen ("Auto").</summary>
+        internal bool onUserCluster(long p) => userCluster <= 0 || userStart < 0 || (p % 512 == 0 && p / 512 >= userStart && (p / 512 - userStart) % userCluster == 0);
+
         public int CurrentStage { get; internal set; }
         public string stage { get; internal set; }
         public ulong frameFoundCommon { get; internal set; }
@@ -442,6 +447,7 @@ namespace DDCore
         {
             CurrentStage = 2;
             SuggestedClusterParameters.Clear();
+            if (userCluster > 0 && userStart >= 0) { clusterSizeSectorsDetected = (ulong)userCluster; clusterStartSectorDetected = (ulong)userStart; }
             var sectors = ftypAt.Where(a => a % 512 == 0).Select(a => (ulong)(a / 512)).ToList();
             if (sectors.Count > 1)
             {
