@@ -118,7 +118,7 @@ namespace DDCore
     {
         stNone = 0,
         Photo = 1, Custom = 1,
-        stQuick = 2, QuickScan = 2, FastScan = 2, ftQuickScan = 2, Simple = 2,
+        stQuick = 2, QuickScan = 2, FastScan = 2, Simple = 2,
         SessionScan = 3,
         stLive = 4,
         stLost = 5, Recursive = 5,
@@ -128,6 +128,7 @@ namespace DDCore
         stGpr = 9, stGprScan = 9,
         FindLostPartition = 10, Hard = 10,
         stTimeMachine = 11,
+        ftQuickScan = 12, // no scan sets it: the free allowance is charged after every scan
     }
 
     public enum FileGroupType

@@ -71,7 +71,7 @@ namespace DDCore
         public DateTime? filterDateMax { get; set; }
         public ulong? filterSizeMin { get; set; }
         public ulong? filterSizeMax { get; set; }
-        public bool filterSystem { get; set; } = true;
+        public bool filterSystem { get; set; }
         public bool filterPossibleDuplicates { get; set; }
         public RecoveryChanceFilter filterRecoveryChance { get; set; }
         public string filterLostPartition { get; set; }
@@ -254,17 +254,18 @@ namespace DDCore
             return r;
         }
 
-        /// <summary>Clears the whole session: found files, counters, filters, state.</summary>
+        /// <summary>Clears the whole session: found files, counters, filters, state, the selected source.</summary>
         public void reset()
         {
             clearFound();
             root = new AbstractFolder(); plain = new AbstractFolder();
             recoverErrorFiles = recoverErrorSize = 0; recoverState = null;
             filterGroup = FileGroupType.fgAll; filterExts = null; filterExtsExclude = false; filterDateMin = filterDateMax = null;
-            filterSizeMin = filterSizeMax = null; filterSystem = true; filterPossibleDuplicates = false;
+            filterSizeMin = filterSizeMax = null; filterSystem = false; filterPossibleDuplicates = false;
             filterRecoveryChance = RecoveryChanceFilter.None; filterLostPartition = null; filterSearch = null;
             scanType = ScanType.stNone; scanComplete = false; saveRequired = false; statistics = null; currentSaveFilename = null;
             loadedDiskUID = null;
+            DisksEnumerator.shared.selected = null;
             Scanner.shared.setResume(ScanType.stNone, 0);
         }
 
