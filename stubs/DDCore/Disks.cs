@@ -1,13 +1,15 @@
-// Stands in for the engine assembly DDCore: the machine's volumes and attached image files as disks, watched for changes.
+// Stands in for the engine assembly DDCore: the machine's volumes (on Windows as partitions of their physical drives) and attached image files as disks, watched for changes.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Claunia.PropertyList;
+using Microsoft.Win32.SafeHandles;
 
 namespace DDCore
 {
@@ -63,7 +65,7 @@ namespace DDCore
             if (gone) return true;
             if (sshHost != null) return unreachable;
             if (VolumeDosPath != null) { try { return !new DriveInfo(VolumeDosPath).IsReady; } catch (Exception) { return true; } }
-            return rawPath != null && !File.Exists(disk.rawPath);
+            return rawPath != null && (disk.diskType == DiskType.DiskImage ? !File.Exists(disk.rawPath) : allParents.Any(p => p.gone));
         }
         public bool haveDataBase() => File.Exists(autosavedScanFileName);
 
@@ -153,7 +155,8 @@ namespace DDCore
         public Action<DiskInfo> addedCallback { get; set; }
         public Action<DiskInfo> removedCallback { get; set; }
         public Action<DiskInfo> changedCallback { get; set; }
-        public DiskInfo selected { get; set; }
+        DiskInfo _selected; string lostUID;   // lostUID: the selected source that went away, selected again when it comes back
+        public DiskInfo selected { get => _selected; set { _selected = value; lostUID = null; } }
 
         DisksEnumerator() { vaultActive = File.Exists(vaultFlagPath); }
 
@@ -182,13 +185,16 @@ namespace DDCore
         static List<DiskInfo> scanVolumes()
         {
             var r = new List<DiskInfo>();
+            var drives = new Dictionary<string, DiskInfo>();
             foreach (var di in DriveInfo.GetDrives())
             {
                 try
                 {
                     if (!di.IsReady) continue;
                     if (!OperatingSystem.IsWindows() && di.DriveType != DriveType.Fixed && di.DriveType != DriveType.Removable) continue;
-                    r.Add(volume(di));
+                    var v = volume(di);
+                    if (OperatingSystem.IsWindows() && v.diskType == DiskType.Partition) attachToDrive(v, drives);
+                    r.Add(v);
                 }
                 catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { }
             }
@@ -207,13 +213,67 @@ namespace DDCore
                 rawPath = OperatingSystem.IsWindows() ? @"\\.\" + root.TrimEnd('\\') : null,
                 size = (ulong)di.TotalSize,
                 freeSize = (ulong)di.TotalFreeSpace,
-                diskType = di.DriveType == DriveType.Network ? DiskType.Network : DiskType.Volume,
+                diskType = di.DriveType == DriveType.Network ? DiskType.Network : DiskType.Partition,
                 fsType = fsTypeOf(di.DriveFormat),
                 bus = di.DriveType.ToString(),
                 isReadOnly = false,
             };
             d.extraInfo["ExtraInfoIsRemovableKey"] = di.DriveType == DriveType.Removable;
             return d;
+        }
+
+        static readonly string[] buses = { null, "SCSI", "ATAPI", "ATA", "1394", "SSA", "Fibre", "USB", "RAID", "iSCSI", "SAS", "SATA", "SD", "MMC", "Virtual", "Virtual", "Spaces", "NVMe", "SCM", "UFS" };
+
+        /// <summary>Windows: makes a volume that lies on one physical drive a child of that drive (one DiskInfo per drive in drives), read through the drive at the volume's offset.</summary>
+        static void attachToDrive(DiskInfo v, Dictionary<string, DiskInfo> drives)
+        {
+            byte[] ext = ioctl(v.DevicePath, 0x00560000, null, 32);   // IOCTL_VOLUME_GET_VOLUME_DISK_EXTENTS: count, then disk number and offset
+            if (ext == null || BitConverter.ToInt32(ext, 0) != 1) return;
+            int n = BitConverter.ToInt32(ext, 8);
+            string path = @"\\.\PhysicalDrive" + n;
+            if (!drives.TryGetValue(path, out DiskInfo p))
+            {
+                byte[] geo = ioctl(path, 0x000700A0, null, 256);   // IOCTL_DISK_GET_DRIVE_GEOMETRY_EX: disk size at 24
+                if (geo == null) return;
+                byte[] desc = ioctl(path, 0x002D1400, new byte[12], 1024);   // IOCTL_STORAGE_QUERY_PROPERTY, StorageDeviceProperty
+                string text(int at)
+                {
+                    int o = desc == null ? 0 : BitConverter.ToInt32(desc, at);
+                    if (o <= 0 || o >= desc.Length) return null;
+                    int end = Array.IndexOf(desc, (byte)0, o);
+                    string t = Encoding.ASCII.GetString(desc, o, (end < 0 ? desc.Length : end) - o).Trim();
+                    return t == "" ? null : t;
+                }
+                int bus = desc == null ? 0 : BitConverter.ToInt32(desc, 28);
+                p = new DiskInfo
+                {
+                    vendor = text(12), productId = text(16), serial = text(24),
+                    DevicePath = path, rawPath = path, size = (ulong)BitConverter.ToInt64(geo, 24), physicalNumber = n,
+                    diskType = DiskType.PhysicalHardDrive, fsType = FSType.Physical, bus = bus > 0 && bus < buses.Length ? buses[bus] : null,
+                };
+                p.label = string.Join(" ", new[] { p.vendor, p.productId }.Where(x => x != null));
+                if (p.label == "") p.label = "PhysicalDrive" + n;
+                p.diskUID = "disk:" + (p.serial ?? path) + ":" + p.size;
+                p.extraInfo["ExtraInfoIsRemovableKey"] = desc != null ? desc[10] != 0 : v.extraInfo["ExtraInfoIsRemovableKey"];
+                drives[path] = p;
+            }
+            v.parentDisk = p;
+            v.rawPath = path;
+            v.offset = (ulong)BitConverter.ToInt64(ext, 16);
+        }
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+        static extern SafeFileHandle CreateFile(string name, uint access, uint share, IntPtr security, uint disposition, uint flags, IntPtr template);
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        static extern bool DeviceIoControl(SafeFileHandle device, uint code, byte[] input, int inputSize, byte[] output, int outputSize, out int returned, IntPtr overlapped);
+
+        /// <summary>Sends a control code to a device opened for no access (which needs no rights); null when that fails.</summary>
+        static byte[] ioctl(string device, uint code, byte[] input, int outputSize)
+        {
+            using SafeFileHandle h = CreateFile(device, 0, 3, IntPtr.Zero, 3, 0, IntPtr.Zero);   // share read and write, open existing
+            var output = new byte[outputSize];
+            return !h.IsInvalid && DeviceIoControl(h, code, input, input?.Length ?? 0, output, outputSize, out _, IntPtr.Zero) ? output : null;
         }
 
         static FSType fsTypeOf(string name)
@@ -231,9 +291,18 @@ namespace DDCore
             }
         }
 
+        /// <summary>Lists a disk, or a volume under its drive (the drive is listed first if new); a lost selected source is selected again.</summary>
         void add(DiskInfo d)
         {
-            lock (list) list.Add(d);
+            if (d.parentDisk == null) lock (list) list.Add(d);
+            else
+            {
+                var p = getDiskByUID(d.parentDisk.diskUID);
+                if (p == null) add(p = d.parentDisk);
+                d.parentDisk = p;
+                lock (p.childList) p.childList.Add(d);
+            }
+            if (lostUID != null && d.diskUID == lostUID) selected = d;
             post(() => addedCallback?.Invoke(d));
         }
 
@@ -241,22 +310,24 @@ namespace DDCore
 
         void remove(DiskInfo d)
         {
-            lock (list) list.Remove(d);
+            foreach (var c in d.children) remove(c);
+            if (d.parentDisk == null) lock (list) list.Remove(d); else lock (d.parentDisk.childList) d.parentDisk.childList.Remove(d);
             d.gone = true;
-            if (selected == d || (selected != null && selected.disk == d)) selected = null;
+            if (selected == d) { selected = null; lostUID = d.diskUID; }
             post(() => removedCallback?.Invoke(d));
         }
 
         void poll()
         {
             var now = scanVolumes();
-            List<DiskInfo> old = disks();
+            List<DiskInfo> old = disks().SelectMany(d => new[] { d }.Concat(d.allChildren)).ToList();
             foreach (var d in old.Where(o => o.VolumeDosPath != null && o.diskType != DiskType.DiskImage))
             {
                 var n = now.FirstOrDefault(x => x.diskUID == d.diskUID);
                 if (n == null) remove(d);
-                else if (n.freeSize != d.freeSize) { d.freeSize = n.freeSize; post(() => changedCallback?.Invoke(d)); }
+                else d.freeSize = n.freeSize;
             }
+            foreach (var d in old.Where(o => o.diskType == DiskType.PhysicalHardDrive && o.children.All(c => c.VolumeDosPath == null))) remove(d);
             lock (detached) detached.IntersectWith(now.Select(x => x.diskUID));
             foreach (var n in now.Where(x => old.All(o => o.diskUID != x.diskUID) && !isDetached(x.diskUID))) add(n);
             foreach (var d in old.Where(o => o.diskType == DiskType.DiskImage && !File.Exists(o.rawPath))) remove(d);
@@ -289,19 +360,14 @@ namespace DDCore
         readonly HashSet<string> detached = new HashSet<string>();
         bool isDetached(string uid) { lock (detached) return detached.Contains(uid); }
 
-        /// <summary>Removes a disk from the list; a volume stays out until it is unplugged and comes back.</summary>
+        /// <summary>Removes a disk and its children from the list; a volume stays out until it is unplugged and comes back.</summary>
         public void DetachDisk(DiskInfo d)
         {
             if (d == null) return;
-            if (d.VolumeDosPath != null) lock (detached) detached.Add(d.diskUID);
-            if (d.parentDisk != null)
-            {
-                lock (d.parentDisk.childList) d.parentDisk.childList.Remove(d);
-                d.gone = true;
-                post(() => changedCallback?.Invoke(d.parentDisk));
-                return;
-            }
+            foreach (var v in new[] { d }.Concat(d.allChildren).Where(x => x.VolumeDosPath != null)) lock (detached) detached.Add(v.diskUID);
+            var p = d.parentDisk;
             remove(d);
+            if (p != null) post(() => changedCallback?.Invoke(p));
         }
 
         /// <summary>Adds a partition found inside a disk as its child.</summary>
@@ -317,6 +383,7 @@ namespace DDCore
                 if (parent.childList.Any(x => x.offset == c.offset)) return null;
                 parent.childList.Add(c);
             }
+            post(() => addedCallback?.Invoke(c));
             post(() => changedCallback?.Invoke(parent));
             return c;
         }

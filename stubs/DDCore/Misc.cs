@@ -177,8 +177,8 @@ namespace DDCore
 
     public enum DiskType
     {
-        None, Unknown, AddNew, PhysicalHardDrive, PhysicalMMC, PhysicalPartNonMbr, Partition, Volume, Boot, Bootcamp, MacPartition,
-        DiskImage, FakeDiskImage, Memory, Virtual, VolumeShadow, SSH, DTSSH = SSH, network, Network = network, google, Local, User, SOFTWARE,
+        None, Unknown, AddNew, PhysicalHardDrive, PhysicalMMC, PhysicalPartNonMbr, Partition, Local = Partition, Volume, Boot, Bootcamp, MacPartition,
+        DiskImage, FakeDiskImage, Memory, Virtual, VolumeShadow, SSH, DTSSH = SSH, network, Network = network, google, User, SOFTWARE,
         DTSLR, RAID0, RAID1, RAID5, JBOD, RaidSetMember, CorruptedRaid, LVG, LVMVolGroup, APFS_PHYSICAL, APFS_CONTAINER,
         APFS_CONTAINER_REMOVABLE, APFS_CONTAINER_NONREMOVABLE, iPhone, iPad, iPod, AppSpecificDevice,
         sshfs, sshfs_Drive, sshfs_Partition, sshfs_Raid, sshfs_MemberVol, sshfs_LVMVolGroup, sshfs_LVMLogicVolume,
