@@ -1,5 +1,5 @@
 // Stands in for the Windows API Code Pack shell objects: thumbnails are the file's associated icon,
-// and property reads answer "no value".
+// and properties are read as ShellProperties says.
 using System;
 using System.Drawing;
 using System.IO;
@@ -16,7 +16,7 @@ namespace Microsoft.WindowsAPICodePack.Shell
     {
         protected ShellObject(string path)
         {
-            Properties = new ShellProperties();
+            Properties = new ShellProperties(path);
             Thumbnail = new ShellThumbnail(path);
         }
 
