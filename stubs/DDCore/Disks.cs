@@ -5,9 +5,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using System.Runtime.InteropServices;
 using Claunia.PropertyList;
 using Microsoft.Win32.SafeHandles;
 
