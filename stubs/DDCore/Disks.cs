@@ -327,7 +327,7 @@ namespace DDCore
                 if (n == null) remove(d);
                 else d.freeSize = n.freeSize;
             }
-            foreach (var d in old.Where(o => o.diskType == DiskType.PhysicalHardDrive && o.children.All(c => c.VolumeDosPath == null))) remove(d);
+            foreach (var d in old.Where(o => o.diskType == DiskType.PhysicalHardDrive && now.All(x => x.parentDisk?.diskUID != o.diskUID))) remove(d);
             lock (detached) detached.IntersectWith(now.Select(x => x.diskUID));
             foreach (var n in now.Where(x => old.All(o => o.diskUID != x.diskUID) && !isDetached(x.diskUID))) add(n);
             foreach (var d in old.Where(o => o.diskType == DiskType.DiskImage && !File.Exists(o.rawPath))) remove(d);
