@@ -4,14 +4,13 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Claunia.PropertyList;
 
 namespace DDCore
 {
-    public class DiskInfo
+    public partial class DiskInfo
     {
         internal string rawPath;      // file or device whose bytes are this disk's bytes
         internal bool gone, unreachable;
@@ -61,7 +60,7 @@ namespace DDCore
         public bool removed()
         {
             if (gone) return true;
-            if (sshHost != null) return unreachable;
+            if (disk.sshHost != null) return disk.unreachable;
             if (VolumeDosPath != null) { try { return !new DriveInfo(VolumeDosPath).IsReady; } catch (Exception) { return true; } }
             return rawPath != null && !File.Exists(disk.rawPath);
         }
@@ -106,7 +105,7 @@ namespace DDCore
         internal Stream openRaw()
         {
             if (rawPath == null) throw new IOException("The source cannot be read byte by byte");
-            return new RawStream(rawPath, (long)offset, (long)size);
+            return SshLink.open(rawPath, (long)offset, (long)size) ?? new RawStream(rawPath, (long)offset, (long)size);
         }
 
         /// <summary>Sets or clears read-only on an attached image file.</summary>
@@ -117,29 +116,10 @@ namespace DDCore
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { Logger.Info(e.Message); return false; }
         }
 
-        /// <summary>Reconnects an SSH source; the callback gets null when the server answers, else the socket error.</summary>
-        public void connectSSH(Action<string> callback)
-        {
-            ThreadPool.QueueUserWorkItem(_ =>
-            {
-                string err = null;
-                if (sshHost != null) { string answer = SSHConnection.probe(sshHost, sshPort, out bool ok); if (!ok) err = answer; }
-                else if (removed()) err = label + " is not available";
-                if (sshHost != null) unreachable = err != null;
-                callback?.Invoke(err);
-            });
-        }
-
-        public void ping()
-        {
-            if (sshHost == null) return;
-            ThreadPool.QueueUserWorkItem(_ => { SSHConnection.probe(sshHost, sshPort, out bool ok); unreachable = !ok; });
-        }
-
         public override string ToString() => label;
     }
 
-    public class DisksEnumerator
+    public partial class DisksEnumerator
     {
         public static DisksEnumerator shared = new DisksEnumerator();
 
@@ -331,33 +311,9 @@ namespace DDCore
                     try { var di = new DriveInfo(disk.VolumeDosPath); disk.freeSize = (ulong)di.TotalFreeSpace; disk.size = (ulong)di.TotalSize; }
                     catch (Exception e) { err = e.Message; }
                 }
-                else if (disk != null && disk.isSSH) { err = SSHConnection.probe(disk.sshHost, disk.sshPort, out bool ok); if (ok) err = null; }
+                else if (disk != null && disk.disk.isSSH) err = SshLink.alive(disk.disk);
                 else if (disk != null && disk.rawPath != null && !File.Exists(disk.disk.rawPath)) err = "The source is not available";
                 post(() => callback?.Invoke(err, disk));
-            });
-        }
-
-        /// <summary>Opens a TCP connection to host:port; on an answer adds an SSH source disk.</summary>
-        public void connectSHH(string host, ushort port, string user, string pwd, bool save, Action<string, DiskInfo> callback)
-        {
-            var c = SynchronizationContext.Current;
-            ThreadPool.QueueUserWorkItem(_ =>
-            {
-                string answer = SSHConnection.probe(host, port, out bool ok);
-                DiskInfo d = null;
-                if (ok)
-                {
-                    if (save) SSHConnection.savePass(new Uri("ssh://" + host + ":" + port), user, pwd);
-                    d = new DiskInfo { label = user + "@" + host, diskUID = "ssh:" + user + "@" + host + ":" + port, DevicePath = "ssh://" + host + ":" + port, diskType = DiskType.SSH, bus = "SSH", sshHost = host, sshPort = port };
-                    d.extraInfo["ExtraSSHReadableInfo"] = new[]
-                    {
-                        new Dictionary<string, string> { { "title", "Host" }, { "value", host + ":" + port } },
-                        new Dictionary<string, string> { { "title", "Server" }, { "value", answer } },
-                    };
-                    add(d);
-                }
-                Action a = () => callback?.Invoke(ok ? null : answer, d);
-                if (c != null) c.Post(__ => a(), null); else a();
             });
         }
 
@@ -390,32 +346,12 @@ namespace DDCore
     {
         static string passFile => Path.Combine(DDSettings.workspacePath, "ssh.plist");
 
-        /// <summary>Connects to host:port and returns the server's first line, or the socket error.</summary>
-        internal static string probe(string host, int port, out bool ok)
-        {
-            ok = false;
-            try
-            {
-                using var tcp = new TcpClient();
-                if (!tcp.ConnectAsync(host, port).Wait(10000)) return "Connection timed out";
-                ok = true;
-                var s = tcp.GetStream();
-                s.ReadTimeout = 5000;
-                var buf = new byte[256];
-                int n = 0;
-                try { n = s.Read(buf, 0, buf.Length); } catch (IOException) { }
-                return Encoding.ASCII.GetString(buf, 0, n).Trim();
-            }
-            catch (AggregateException e) { return (e.InnerException ?? e).Message; }
-            catch (Exception e) when (e is SocketException || e is ArgumentException || e is IOException) { return e.Message; }
-        }
-
         internal static void savePass(Uri uri, string user, string pwd)
         {
             try
             {
                 var d = File.Exists(passFile) ? (NSDictionary)PropertyListParser.Parse(passFile) : new NSDictionary();
-                d[user + "@" + uri.Host + ":" + uri.Port] = new NSString(pwd ?? "");
+                d[user + "@" + uri.Host + ":" + (uri.Port < 0 ? 22 : uri.Port)] = new NSString(pwd ?? "");
                 PropertyListParser.SaveAsXml(d, new FileInfo(passFile));
             }
             catch (Exception e) { Logger.Info(e.Message); }
@@ -427,7 +363,7 @@ namespace DDCore
             {
                 if (!File.Exists(passFile)) return null;
                 var d = (NSDictionary)PropertyListParser.Parse(passFile);
-                return d.ObjectForKey(user + "@" + uri.Host + ":" + uri.Port)?.ToString();
+                return d.ObjectForKey(user + "@" + uri.Host + ":" + (uri.Port < 0 ? 22 : uri.Port))?.ToString();
             }
             catch (Exception e) { Logger.Info(e.Message); return null; }
         }
