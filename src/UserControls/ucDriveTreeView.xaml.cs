@@ -463,7 +463,7 @@ namespace DD.UserControls
                     case 104:
                         break;
                     case 105:
-                        Global.Instance.MainCommand.Execute(MainCommands.cmdMain);
+                        RunSpecificScan(ScanType.stLost);
                         break;
                     case 106:
                         break;
