@@ -2098,7 +2098,7 @@ namespace DD.ViewModels
     private void StartDeepScan()
     {
       DiskDrill.GA.Telemetry.ScanDisk("deep", DisksEnumerator.shared.selected);
-      Scanner.shared.beginScan(DDCore.ScanType.stDeep, ScannerProgress, ScanComplete);
+      Scanner.shared.beginScan(TypeOfScan == DDCore.ScanType.Photo ? DDCore.ScanType.Photo : DDCore.ScanType.stDeep, ScannerProgress, ScanComplete);
     }
 
     private void StartLostPartitionsScan()
