@@ -205,6 +205,7 @@ namespace DD.UserControls
             else
             {
                 DDCore.DisksEnumerator.shared.deactivateVaultService();
+                RegistryHelper.SaveIntValue(0, "NeedEnableProtectForSystem");
 
             }
 
@@ -212,7 +213,7 @@ namespace DD.UserControls
 
         private void EnableProtect()
         {
-            
+            RegistryHelper.SaveIntValue(1, "NeedEnableProtectForSystem");
         }
 
         private void chk_Click(object sender, RoutedEventArgs e)
