@@ -371,6 +371,11 @@ namespace DD.ViewModels
             SelectedItem.VC.resetRV();
             // After the reset the wrapper's config is reloaded from the disk info.
             SelectedItem.VC = SelectedItem.dInfo.vaultConf;
+            IsActiveVC = SelectedItem.IsActiveVC;
+            VaultFolders = new List<string>();
+            VaultFolders = SelectedItem.vaultFolders;
+            VaultPatterns = new List<VaultPattern>();
+            VaultPatterns = SelectedItem.vaultPatterns;
         }
 
         public void DefaultsAction(int flag)
@@ -392,6 +397,7 @@ namespace DD.ViewModels
                 SelectedItem.VC.restoreDefaultExt();
                 VaultPatterns = SelectedItem.vaultPatterns;
             }
+            SelectedItem.VC.write();
         }
 
         public void AddAction(int flag, object o)
