@@ -946,8 +946,8 @@ namespace DD.ViewModels
                 {
                     foreach (var folderItem in customFolders)
                     {
-                        // The cancellation check is made between folders, so a folder that is
-                        // being measured finishes before the loop stops.
+                        // The cancellation check is made between folders and, through the
+                        // token passed on, inside the folder being measured.
                         if (Global.Instance.CalcSizeCancelToken == null || Global.Instance.CalcSizeCancelToken.IsCancellationRequested)
                             break;
 
@@ -964,7 +964,7 @@ namespace DD.ViewModels
                             if (Logger.IsVerbose)
                                 Logger.Info("Clean up startview - start calc size: {0}", folderItem.FullPath);
 
-                            DD.classes.Cleanup.FileOperation.CalculateFolderSize(folderItem.Folder);
+                            DD.classes.Cleanup.FileOperation.CalculateFolderSize(folderItem.Folder, Global.Instance.CalcSizeCancelToken);
                             // The in-progress flags are cleared after the calculation whether it
                             // completed or was cancelled, and the displayed size is updated to
                             // match.

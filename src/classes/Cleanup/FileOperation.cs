@@ -16,16 +16,16 @@ namespace DD.classes.Cleanup
 
         /// <summary>
         /// Sums the sizes of all files under the folder, hidden and system ones included, without
-        /// following links. A cancel through the folder's token leaves Size as it was.
+        /// following links. A cancel through the folder's token or the run's (all) leaves Size as it was.
         /// </summary>
-        public static void CalculateFolderSize(CustomFolder folder)
+        public static void CalculateFolderSize(CustomFolder folder, CancellationTokenSource all = null)
         {
             // The source is polled, not its Token: quick-access folders share their loader's, disposed by now.
             var cancel = folder.CancelToken;
             ulong size = 0;
             foreach (var file in new DirectoryInfo(folder.FullPath).EnumerateFiles("*", Entries(true)))
             {
-                if (cancel != null && cancel.IsCancellationRequested)
+                if (cancel != null && cancel.IsCancellationRequested || all != null && all.IsCancellationRequested)
                     return;
                 size += (ulong)file.Length;
             }
