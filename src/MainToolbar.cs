@@ -79,7 +79,7 @@ namespace DD
         ImageSource _saveButtonImage; public ImageSource SaveButtonImage { get => _saveButtonImage; set => Set(ref _saveButtonImage, value); }
         string _saveButtonTitle; public string SaveButtonTitle { get => _saveButtonTitle; set => Set(ref _saveButtonTitle, value); }
         bool _saveButtonVisible; public bool SaveButtonVisible { get => _saveButtonVisible; set => Set(ref _saveButtonVisible, value); }
-        bool _searchBoxEnable; public bool SearchBoxEnable { get => _searchBoxEnable; set => Set(ref _searchBoxEnable, value); }
+        bool _searchBoxEnable = true; public bool SearchBoxEnable { get => _searchBoxEnable; set => Set(ref _searchBoxEnable, value); }
         string _searchBoxText = ""; public string SearchBoxText { get => _searchBoxText; set => Set(ref _searchBoxText, value); }
         bool _searchBoxVisible; public bool SearchBoxVisible { get => _searchBoxVisible; set => Set(ref _searchBoxVisible, value); }
         bool _secondaryButtonEnable; public bool SecondaryButtonEnable { get => _secondaryButtonEnable; set => Set(ref _secondaryButtonEnable, value); }

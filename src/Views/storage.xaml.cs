@@ -280,8 +280,9 @@ namespace DD.Views
 
             DDCore.DiskInfo info = CurrentItem.dInfo;
 
-            var itemDetails = new DetailedInfo() { Caption = DD.Resources.Strings.Default_aspx.msg0045, IsExpanded = true, IsInfoRow = false, ButtonShowInfoWindowVisible = false };
+            var itemDetails = new DetailedInfo() { Caption = DD.Resources.Strings.Default_aspx.msg0045, IsExpanded = true, IsInfoRow = false, ButtonShowInfoWindowVisible = DataContext is StorageStartViewModel };
             itemDetails.Info = CurrentItem;
+            itemDetails.ShowSeparateWindowAction += ShowSeparateWindowDiskInfo;
 
             // For logical volumes and partitions, the header describes the first parent instead of
             // the item itself; the item's own data appears later in the summary.
