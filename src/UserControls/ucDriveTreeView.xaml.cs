@@ -311,6 +311,7 @@ namespace DD.UserControls
             if (cb.SelectedIndex < 0) return;
             int i = Convert.ToInt32(((ComboBoxItem)cb.SelectedItem).Tag);
             DiskInfoTreeItem obj = (DiskInfoTreeItem)cb.RepresentedObject;
+            SetSelectedItem(obj.DIWrapper);
             switch (i)
             {
                 case 0:

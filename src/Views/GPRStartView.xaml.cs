@@ -46,7 +46,7 @@ namespace DD.Views
 
         private void StorageInfoView_LinkedButtonClicked(object sender, EventArgs e)
         {
-
+            this.ViewModel?.LoadLastSession();
         }
         
         private void panEmptyPlaceHolder_Click(object sender, RoutedEventArgs e)
