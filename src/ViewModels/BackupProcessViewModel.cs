@@ -39,6 +39,11 @@ namespace DD.ViewModels
         ulong blockSize = 512;
         public List<RangeInfo> CurrentBadBlocks { get; set; } = new List<RangeInfo>();
         public List<DiskBlock> Blocks { get; set; } = new List<DiskBlock>();
+        // The block map's inputs, in blocks of Params.BlockSize from the disk's start.
+        public BackupParameters BackupParams => Params;
+        public ulong BlocksCount => Params.Length / blockSize;
+        public ulong Location { get; set; }
+        public RangeBackup BackupRange { get; set; }
         string pauseResumeTitle = Localized.msg0681;
         bool smallProgressVisible = true;
         Commands.MainCommands pauseResumeCommand = Commands.MainCommands.cmdStop;
@@ -784,6 +789,15 @@ namespace DD.ViewModels
                     return true;
                 }
                 SetProgressValue(range);
+                // The engine reports bytes from the backup range's start; the block map takes
+                // block numbers from the disk's start. Blocks are not listed one by one
+                // (ProcessBlocks), which would not fit in memory for a large disk.
+                var rb = (RangeBackup)range;
+                Location = Params.Location + rb.location;
+                OnPropertyChanged("Location");
+                BackupRange = new RangeBackup { location = Location, length = rb.length, stage = rb.stage, nextReadSector = rb.nextReadSector,
+                    badList = rb.badList.Select(b => new RangeInfo((Params.Location + b.from) / blockSize, (Params.Location + b.to - 1) / blockSize)).ToArray() };
+                OnPropertyChanged("BackupRange");
                 // The return value tells the copy whether to go on. A pending cancel returns
                 // false, so the copy stops at the next progress report rather than at the moment
                 // the user confirms.

@@ -79,12 +79,12 @@ namespace DD.Views
         #region dependency properties set/get
 
         /// <summary>
-        /// Only BackupParams has a change callback. Setting it redraws the grid once
-        /// CurrentBadBlocks is non-null.
+        /// Setting BackupParams redraws the grid once CurrentBadBlocks is non-null. Setting
+        /// BackupRange takes its bad list and redraws.
         /// </summary>
         public static DependencyProperty BackupParamsProperty = DependencyProperty.Register("BackupParams", typeof(BackupParameters), typeof(DrawGridControl), new PropertyMetadata(OnCurrentItemChanged));
         public static DependencyProperty CurrentBadBlocksProperty = DependencyProperty.Register("CurrentBadBlocks", typeof(List<RangeInfo>), typeof(DrawGridControl));
-        public static DependencyProperty BackupRangeProperty = DependencyProperty.Register("BackupRange", typeof(RangeBackup), typeof(DrawGridControl));
+        public static DependencyProperty BackupRangeProperty = DependencyProperty.Register("BackupRange", typeof(RangeBackup), typeof(DrawGridControl), new PropertyMetadata(OnBackupRangeChanged));
         public static DependencyProperty BlocksCountProperty = DependencyProperty.Register("BlocksCount", typeof(ulong), typeof(DrawGridControl));
         public static DependencyProperty LocationProperty = DependencyProperty.Register("Location", typeof(ulong), typeof(DrawGridControl));
         public static DependencyProperty CurrentBlockProperty = DependencyProperty.Register("CurrentBlock", typeof(ulong), typeof(DrawGridControl));
