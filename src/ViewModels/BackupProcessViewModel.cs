@@ -39,7 +39,8 @@ namespace DD.ViewModels
         ulong blockSize = 512;
         public List<RangeInfo> CurrentBadBlocks { get; set; } = new List<RangeInfo>();
         public List<DiskBlock> Blocks { get; set; } = new List<DiskBlock>();
-        // The block map's inputs, in blocks of Params.BlockSize from the disk's start.
+        // The block map's inputs. Location is in bytes and the bad list in blocks of
+        // Params.BlockSize, both counted from the disk's start.
         public BackupParameters BackupParams => Params;
         public ulong BlocksCount => Params.Length / blockSize;
         public ulong Location { get; set; }
