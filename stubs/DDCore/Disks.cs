@@ -440,10 +440,11 @@ namespace DDCore
     internal class RawStream : Stream
     {
         const int Align = 4096;
-        readonly FileStream fs; readonly long start, length; long pos;
-        public RawStream(string path, long start, long length)
+        readonly Stream fs; readonly long start, length; long pos;
+        public RawStream(string path, long start, long length) : this(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 0), start, length) { }
+        protected RawStream(Stream fs, long start, long length)
         {
-            fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 0);
+            this.fs = fs;
             this.start = start;
             this.length = length > 0 ? length : fs.Length - start;
         }

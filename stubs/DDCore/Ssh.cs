@@ -179,41 +179,19 @@ namespace DDCore
         }
     }
 
-    /// <summary>A remote device read over SFTP as a seekable window [start, start+length).</summary>
-    internal class SftpWindow : Stream
+    /// <summary>A remote device read over SFTP as a seekable window [start, start+length); SSH errors come back as IOException.</summary>
+    internal class SftpWindow : RawStream
     {
-        readonly DiskInfo root; readonly Stream fs; readonly long start, length; long pos;
-        public SftpWindow(DiskInfo root, Stream fs, long start, long length) { this.root = root; this.fs = fs; this.start = start; this.length = length; }
-        public override bool CanRead => true;
-        public override bool CanSeek => true;
-        public override bool CanWrite => false;
-        public override long Length => length;
-        public override long Position { get => pos; set => pos = Math.Max(0, Math.Min(value, length)); }
-        public override void Flush() { }
+        readonly DiskInfo root;
+        public SftpWindow(DiskInfo root, Stream fs, long start, long length) : base(fs, start, length) { this.root = root; }
         public override int Read(byte[] buffer, int offset, int count)
         {
-            count = (int)Math.Min(count, length - pos);
-            if (count <= 0) return 0;
-            try
-            {
-                fs.Position = start + pos;
-                int n = fs.Read(buffer, offset, count);
-                pos += n;
-                return n;
-            }
+            try { return base.Read(buffer, offset, count); }
             catch (Exception e) when (e is SshException || e is SocketException || e is ObjectDisposedException)
             {
                 root.unreachable = !root.sftp.IsConnected;
                 throw new IOException(e.Message, e);
             }
         }
-        public override long Seek(long offset, SeekOrigin origin)
-        {
-            Position = origin == SeekOrigin.Begin ? offset : origin == SeekOrigin.Current ? pos + offset : length + offset;
-            return pos;
-        }
-        public override void SetLength(long value) => throw new NotSupportedException();
-        public override void Write(byte[] buffer, int offset, int count) => throw new NotSupportedException();
-        protected override void Dispose(bool disposing) { if (disposing) fs.Dispose(); base.Dispose(disposing); }
     }
 }
