@@ -63,7 +63,7 @@ namespace DD.Tests
         }
 
         [Fact]
-        public void ACustomFolderSize_CountsHiddenFilesOnceAndNotLinks_AndACancelKeepsTheOldSize()
+        public void ACustomFolderSize_CountsHiddenFilesOnceAndNotLinks_AndACancelOfTheFolderOrTheRunKeepsTheOldSize()
         {
             Support.MakeFile(dir["sub"], ".hidden", 7);
             Directory.CreateSymbolicLink(dir["sub/link.bin"], dir["big.mp4"]);
@@ -76,6 +76,11 @@ namespace DD.Tests
             folder.CancelToken.Cancel();
             Support.MakeFile(dir.Path, "more.bin", 1);
             FileOperation.CalculateFolderSize(folder);
+            Assert.Equal((ulong)(Total + 7), folder.Size);
+            folder.CancelToken = null;
+            var run = new System.Threading.CancellationTokenSource();
+            run.Cancel();
+            FileOperation.CalculateFolderSize(folder, run);
             Assert.Equal((ulong)(Total + 7), folder.Size);
         }
 
