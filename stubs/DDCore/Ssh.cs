@@ -100,20 +100,11 @@ namespace DDCore
                 c.gone = false;
                 seen.Add(c);
                 if (isDrive) drive = c;
-                if (isNew) { lock (parent.childList) parent.childList.Add(c); post(() => addedCallback?.Invoke(c)); }
+                if (isNew) add(c);
                 else post(() => changedCallback?.Invoke(c));
             }
             foreach (var c in root.allChildren.Where(x => (x.diskType == DiskType.sshfs_Drive || x.diskType == DiskType.sshfs_Partition) && !seen.Contains(x)))
-            {
-                if (c.gone) continue;
-                lock (c.parentDisk.childList) c.parentDisk.childList.Remove(c);
-                foreach (var g in new[] { c }.Concat(c.allChildren))
-                {
-                    g.gone = true;
-                    if (selected == g) selected = null;
-                    post(() => removedCallback?.Invoke(g));
-                }
-            }
+                if (!c.gone) remove(c);
             changed(root);
         }
     }
