@@ -181,7 +181,9 @@ namespace DD.Views
         private static void OnBackupRangeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             DrawGridControl prevCtl = (DrawGridControl)obj;
-            prevCtl.BackupRangeChanged((RangeBackup)e.NewValue, false);
+            // The binding yields null when the screen is left; there is no range to draw then.
+            if (e.NewValue != null)
+                prevCtl.BackupRangeChanged((RangeBackup)e.NewValue, false);
         }
         private static void OnCurrentItemChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
