@@ -1,4 +1,5 @@
-// Stands in for the engine assembly DDCore: the machine's volumes (on Windows as partitions of their physical drives) and attached image files as disks, watched for changes.
+// Stands in for the engine assembly DDCore: the machine's volumes (on Windows as partitions of their physical drives, each read
+// through its own device) and attached image files as disks, watched for changes.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -107,7 +108,7 @@ namespace DDCore
         internal Stream openRaw()
         {
             if (rawPath == null) throw new IOException("The source cannot be read byte by byte");
-            return SshLink.open(rawPath, (long)offset, (long)size) ?? new RawStream(rawPath, (long)offset, (long)size);
+            return RawStream.open(rawPath, (long)offset, (long)size);
         }
 
         /// <summary>Sets or clears read-only on an attached image file.</summary>
@@ -204,7 +205,7 @@ namespace DDCore
 
         static readonly string[] buses = { null, "SCSI", "ATAPI", "ATA", "1394", "SSA", "Fibre", "USB", "RAID", "iSCSI", "SAS", "SATA", "SD", "MMC", "Virtual", "Virtual", "Spaces", "NVMe", "SCM", "UFS" };
 
-        /// <summary>Windows: makes a volume that lies on one physical drive a child of that drive (one DiskInfo per drive in drives), read through the drive at the volume's offset.</summary>
+        /// <summary>Windows: makes a volume that lies on one physical drive a child of that drive (one DiskInfo per drive in drives), at the volume's offset on the drive.</summary>
         static void attachToDrive(DiskInfo v, Dictionary<string, DiskInfo> drives)
         {
             byte[] ext = ioctl(v.DevicePath, 0x00560000, null, 32);   // IOCTL_VOLUME_GET_VOLUME_DISK_EXTENTS: count, then disk number and offset
@@ -442,6 +443,15 @@ namespace DDCore
         const int Align = 4096;
         readonly Stream fs; readonly long start, length; long pos;
         public RawStream(string path, long start, long length) : this(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 0), start, length) { }
+
+        /// <summary>Opens a window of an SSH device, a file or a device. A window on a physical drive that starts inside a listed
+        /// drive-letter volume is read through that volume's own device, which gives an unlocked encrypted volume's plain bytes.</summary>
+        internal static Stream open(string path, long start, long length)
+        {
+            var v = DisksEnumerator.shared.disks().SelectMany(d => d.allChildren).FirstOrDefault(c => c.VolumeDosPath != null && c.rawPath == path
+                && c.DevicePath != path && start >= (long)c.offset && start < (long)(c.offset + c.size));
+            return SshLink.open(path, start, length) ?? (v != null ? new RawStream(v.DevicePath, start - (long)v.offset, length) : new RawStream(path, start, length));
+        }
         protected RawStream(Stream fs, long start, long length)
         {
             this.fs = fs;

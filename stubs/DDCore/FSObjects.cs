@@ -81,7 +81,7 @@ namespace DDCore
         internal Stream OpenData()
         {
             if (rawOffset < 0) return new FileStream(sourcePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
-            return SshLink.open(sourcePath, rawOffset, (long)size) ?? new RawStream(sourcePath, rawOffset, (long)size);
+            return RawStream.open(sourcePath, rawOffset, (long)size);
         }
     }
 

@@ -289,7 +289,8 @@ namespace DDCore
             return 0;
         }
 
-        /// <summary>Searches every sector for FAT or NTFS boot sectors and adds each as a child partition.</summary>
+        /// <summary>Searches every sector for FAT or NTFS boot sectors and adds each as a child partition, and as a lost partition
+        /// unless a present drive-letter volume lies there.</summary>
         void findPartitions(DiskInfo disk)
         {
             using var raw = disk.openRaw();
@@ -314,7 +315,7 @@ namespace DDCore
                     found.Add((at, at + size));
                     string label = $"Partition {found.Count} ({fs})";
                     DisksEnumerator.shared.addChild(disk, label, (ulong)at, (ulong)size, fs == "NTFS" ? FSType.NTFS : fs == "FAT32" ? FSType.FAT32 : FSType.FAT);
-                    SessionManager.shared.addLostPartition(label);
+                    if (!disk.children.Any(c => c.VolumeDosPath != null && c.offset == disk.offset + (ulong)at)) SessionManager.shared.addLostPartition(label);
                 }
                 pos += got;
                 long p = pos;
