@@ -24,10 +24,9 @@ namespace DD.Cleanup.classes {
             }
             long parentSpaceFreeInBytes = (long)values[0];
             var totalSpaceStatus = (long)values[1];
-            long parentSpace = 100;
-            // Because the divisor is fixed at 100, this is the plain sum of the two inputs. Byte
-            // counts will almost always exceed 80 and pick the top band.
-            double percentage = 100.0 / parentSpace * (parentSpaceFreeInBytes + totalSpaceStatus);
+            long parentSpace = totalSpaceStatus;
+            // Used space as a percentage of the total space.
+            double percentage = 100.0 / parentSpace * (parentSpace - parentSpaceFreeInBytes);
 
 
             if (parameter as string == "Fill") {
