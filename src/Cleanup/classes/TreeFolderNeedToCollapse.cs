@@ -53,9 +53,10 @@ public class TreeFolderNeedToCollapse
 
     public void Invoke()
     {
-        // The state is set before the handler runs; Invoke without a pending Request fails on the
-        // null folder.
-        _folderToCollapse.SetExpandedWithOutPropertyChanged(false);
+        // The state is set before the handler runs; Invoke without a pending Request changes no
+        // folder.
+        if (IsRequested)
+            _folderToCollapse.SetExpandedWithOutPropertyChanged(false);
         if (IsRequested && CollapseFolder != null)
             CollapseFolder(_folderToCollapse, _toggle, _callback);
 
