@@ -59,9 +59,8 @@ public class TreeFolderNeedToExpand
 
     public void Invoke()
     {
-        // Runs before the IsRequested check, so Invoke without a pending Request throws on the
-        // null folder.
-        _folderToExpand.SetExpandedWithOutPropertyChanged(true);
+        // Runs before the IsRequested check and is skipped when no folder is pending.
+        _folderToExpand?.SetExpandedWithOutPropertyChanged(true);
         if (IsRequested && ExpandFolder != null)
             ExpandFolder(_folderToExpand, _toggle, callback: _callback);
 
