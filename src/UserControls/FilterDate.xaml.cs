@@ -269,13 +269,17 @@ namespace DD.UserControls {
 
         public override void OK_Click(object sender, RoutedEventArgs e) {
 
-            // Validation applies only to the advanced view; the quick list always yields a
-            // ready-made range.
+            // Without a selected item the quick list has no range to apply, so the panel stays
+            // open.
+            if (TypeView != 1 && SelectedItem == null) {
+                return;
+            }
+
             if (TypeView == 1) {
                 if (((RadioButton)this.rbLast).IsChecked == true) {
                     // Empty, non-numeric, "0" or out-of-range text keeps the panel open and
                     // selects the text for correction.
-                    if (this.txtLast.Text.Length == 0 || ValidateText(this.txtLast.Text) || this.txtLast.Text == "0") {
+                    if (this.txtLast.Text.Length == 0 || ValidateText(this.txtLast.Text) || this.txtLast.Text == "0" || LastOutOfRange(Convert.ToInt32(this.txtLast.Text), this.cbDimension.SelectedIndex)) {
                         this.txtLast.Focus();
                         this.txtLast.SelectAll();
                         return;
@@ -536,6 +540,20 @@ namespace DD.UserControls {
             }
 
             return result;
+        }
+
+        private bool LastOutOfRange(int v, int unit) {
+            try {
+                DateTime start = DateTime.Now.Date;
+                if (unit == 1) start.AddDays(v * 7 * -1);
+                else if (unit == 2) start.AddMonths(v * -1);
+                else if (unit == 3) start.AddYears(v * -1);
+                else start.AddDays(v * -1);
+            }
+            catch (ArgumentOutOfRangeException) {
+                return true;
+            }
+            return false;
         }
 
         #endregion
