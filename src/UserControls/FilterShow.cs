@@ -140,7 +140,7 @@ namespace DD.UserControls
         /// </summary>
         public override void ApplyAction(object sender, EventArgs args)
         {
-            if (FilterProperties.isHideDuplicates || !FilterProperties.isHideSystem || SelectedItem.ObjectValue != null)
+            if (FilterProperties.isHideDuplicates || !FilterProperties.isHideSystem || (SelectedItem != null && SelectedItem.ObjectValue != null))
             {
                 FilterProperties.isActive = true;
             }

@@ -83,7 +83,7 @@ public partial class FilterShow : FilterBaseView
     {
         // The filter counts as active when duplicates are hidden, when system files are shown
         // (hiding them is the default), or when a folder other than "All files" is selected.
-        if (FilterProperties.isHideDuplicates || !FilterProperties.isHideSystem || SelectedItem.ObjectValue != null)
+        if (FilterProperties.isHideDuplicates || !FilterProperties.isHideSystem || (SelectedItem != null && SelectedItem.ObjectValue != null))
             FilterProperties.isActive = true;
         else
             FilterProperties.isActive = false;
