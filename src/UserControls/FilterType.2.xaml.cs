@@ -209,13 +209,13 @@ namespace DD.UserControls
         }
 
         /// <summary>
-        /// Refreshes the group counts and reselects the active group. It is skipped while search
-        /// text is present, because the counts then hold search-filtered sums.
+        /// Refreshes the group counts and reselects the active group. It is skipped while a search
+        /// of two or more characters is present, because the counts then hold search-filtered sums.
         /// </summary>
         void UpdateControls()
         {
             // a search text is entered so do nothing
-            if ((SearchControl.SearchTextValue != null) && (SearchControl.SearchTextValue.Length > 0))            
+            if ((SearchControl.SearchTextValue != null) && (SearchControl.SearchTextValue.Length > 1))            
             {
                 return;
             }
