@@ -348,7 +348,7 @@ namespace DD.UserControls
                             wasExpanded = true;
                         }
 
-                        result = FindNode(cNode, obj);
+                        result = FindNode(cNode, obj, expand);
 
                         if (wasExpanded && result == null)
                         {
@@ -463,8 +463,7 @@ namespace DD.UserControls
             if (value)
             {
                 // Children are built only on an expand with IsExpandedOnce unset. An expand with
-                // it already set keeps the current children and clears the flag, so the next
-                // expand builds them again.
+                // it already set keeps the current children and the flag.
                 if (!node.IsExpandedOnce)
                 {
                     node.IsExpandedOnce = true;
@@ -474,7 +473,7 @@ namespace DD.UserControls
                 else
                 {
                     node.AssignIsExpanded(value);
-                    node.IsExpandedOnce = false;
+                    node.IsExpandedOnce = true;
                 }
 
                 if (sendEvent)
@@ -585,9 +584,8 @@ namespace DD.UserControls
 
         #region Public methods
         /// <summary>
-        /// rowIndex is the parent's row. The new row goes at rowIndex + index + 1, so a parent at
-        /// row 4 with index 2 gives row 7. This counts one row per earlier sibling. An index
-        /// outside the children appends.
+        /// rowIndex is the parent's row. The new row goes after the parent's row and after each
+        /// earlier sibling's row and visible descendant rows. An index outside the children appends.
         /// </summary>
         internal void InsertNewNode(TreeNode parent, object tag, int rowIndex, int index)
         {
@@ -602,7 +600,7 @@ namespace DD.UserControls
                 index = parent.Children.Count;
                 parent.Children.Add(node);
             }
-            Rows.Insert(rowIndex + index + 1, node);
+            Rows.Insert(rowIndex + 1 + parent.Children.Take(index).Sum(c => 1 + c.VisibleChildrenCount), node);
         }
         #endregion
     }
