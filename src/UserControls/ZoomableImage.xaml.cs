@@ -90,7 +90,7 @@ namespace DD.UserControls
         {
             if (lastDragPoint.HasValue)
             {
-                Point posNow = e.GetPosition(grid);
+                Point posNow = e.GetPosition(scrollViewer);
                 double dX = posNow.X - lastDragPoint.Value.X;
                 double dY = posNow.Y - lastDragPoint.Value.Y;
                 lastDragPoint = posNow;
@@ -106,7 +106,7 @@ namespace DD.UserControls
             if (position.X <= scrollViewer.ViewportWidth && position.Y < scrollViewer.ViewportHeight)
             {
                 scrollViewer.Cursor = Cursors.SizeAll;
-                lastDragPoint = position;
+                lastDragPoint = e.GetPosition(scrollViewer);
                 Mouse.Capture(scrollViewer);
             }
         }
