@@ -33,7 +33,7 @@ namespace DD.UserControls
             set
             {
                 SetValue(CountProperty, value);
-                OnPropertyChanged("CountProperty");
+                OnPropertyChanged("CountLabel");
             }
         }
         public DDCore.FileGroupType GroupType

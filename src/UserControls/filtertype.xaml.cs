@@ -35,7 +35,7 @@ public class FTypeItem : FilterBaseView
         set
         {
             SetValue(CountProperty, value);
-            OnPropertyChanged("CountProperty");
+            OnPropertyChanged("CountLabel");
         }
     }
 
