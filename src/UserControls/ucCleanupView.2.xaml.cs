@@ -325,11 +325,11 @@ namespace DD.UserControls
 				if (insert_index == 0)
 				{
 					// For a first child, the row of the second sibling is the insertion point;
-					// with no siblings the row goes to index 0.
+					// with no siblings the row goes right after its parent's row.
 					if (nodeToInsert._parent.ChildrenCollection.Count > 1)
 						index = lvFileSystemTree.Items.IndexOf(nodeToInsert._parent.ChildrenCollection[1]);
 					else
-						index = 0;
+						index = lvFileSystemTree.Items.IndexOf(nodeToInsert._parent) + 1;
 				}
 				else
 				{
@@ -409,8 +409,8 @@ namespace DD.UserControls
 							while (_index_old < lvFileSystemTree.Items.Count)
 							{
 								TreeItem _item = lvFileSystemTree.Items[_index_old] as TreeItem;
-								// Descendant rows end at the first row of the node's own level.
-								if (_item.Level == nodeToMove.Level) break;
+								// Descendant rows end at the first row at or above the node's own level.
+								if (_item.Level <= nodeToMove.Level) break;
 
 								_trailingItems.Enqueue(_item);
 								lvFileSystemTree.Items.RemoveAt(_index_old);
@@ -448,7 +448,7 @@ namespace DD.UserControls
 							while (_index_old < lvFileSystemTree.Items.Count)
 							{
 								TreeItem _item = lvFileSystemTree.Items[_index_old] as TreeItem;
-								if (_item.Level == nodeToMove.Level) break;
+								if (_item.Level <= nodeToMove.Level) break;
 
 								_trailingItems.Enqueue(_item);
 								lvFileSystemTree.Items.RemoveAt(_index_old);
@@ -462,12 +462,11 @@ namespace DD.UserControls
 							// Правило сортировки детей - все дети следуют за родителем
 							// Мы должны определить место для node (ищем что либо ближе верхнему родителю) поиск
 							while (_index_new < lvFileSystemTree.Items.Count &&
-								   (lvFileSystemTree.Items[_index_new] as TreeItem).Level != nodePrevious.Level)
+								   (lvFileSystemTree.Items[_index_new] as TreeItem).Level > nodePrevious.Level)
 								_index_new++;
 						}
 
-						// Leaving the node at its old index avoids a needless reinsert.
-						if (_index_new != _index_old)
+						// The node was removed above, so it is always reinserted at the computed index.
 						{
 							lvFileSystemTree.Items.Insert(_index_new++, sender);
 							// if we was trying to insert the parent with childs and we will meet any visible item after the parent
