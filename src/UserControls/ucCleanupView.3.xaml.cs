@@ -35,7 +35,6 @@ namespace DD.UserControls
             {
                 return;
             }
-            TreeProcessing = true;
             TreeFolderItem item = (sender as Image).DataContext as TreeFolderItem;
             if (item == null)
                 return;
@@ -45,6 +44,7 @@ namespace DD.UserControls
             {
                 return;
             } 
+            TreeProcessing = true;
             _nodesTree.SetTargetRoot(item);
 
             lvFileSystemTree.Items.Clear();
@@ -108,9 +108,10 @@ namespace DD.UserControls
                 _nodesTree.Target.SetExpandedWithOutPropertyChanged(_nodesTree.TargetPreviousExpandedState);
             }
 
-            // Before leaving, parent check states are recalculated from the first child. This
-            // needs the current target to have at least one child.
-            SetParentsCheckState(_nodesTree.Target.ChildrenCollection[0]);
+            // Before leaving, parent check states are recalculated from the first child, when the
+            // current target has one.
+            if (_nodesTree.Target.ChildrenCollection.Count > 0)
+                SetParentsCheckState(_nodesTree.Target.ChildrenCollection[0]);
 
             _nodesTree.SetTargetRoot(item);
             _nodesTree.Target.SetExpandedWithOutPropertyChanged(true);
@@ -317,7 +318,7 @@ namespace DD.UserControls
             else
             {
                 double realChangedValue = columnSizeBar.Width - sizeBarMinWidth;
-                changeWidth -= realChangedValue;
+                changeWidth += realChangedValue;
                 columnSizeBar.Width = sizeBarMinWidth;
                 if (columnLength.Width + changeWidth >= lengthColumnMinWidth)
                 {
@@ -326,7 +327,7 @@ namespace DD.UserControls
                 else
                 {
                     realChangedValue = columnLength.Width - lengthColumnMinWidth;
-                    changeWidth -= realChangedValue;
+                    changeWidth += realChangedValue;
                     columnLength.Width = lengthColumnMinWidth;
                     if (columnName.Width + changeWidth >= nameColumnMinWidth)
                     {
