@@ -661,6 +661,11 @@ namespace DD.UserControls
                     }
                 }
 
+                if (showProgress)
+                {
+                    ViewSetWaitingStateWithOverlay(false);
+                }
+
                 // Runs after all removals and re-adds have finished, including those resumed after
                 // a yield.
                 if (nodeCollapseCallback != null)
