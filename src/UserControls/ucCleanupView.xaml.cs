@@ -42,7 +42,7 @@ namespace DD.UserControls
             if (isContinueScan && !_isTreeNeedUpdateFilter)
             {
                 // check that the selected path is on the disk
-                if (!IsOffline(_nodesTree.Root.Path))
+                if (IsOffline(_nodesTree.Root.Path))
                 {
                     // If the root path can no longer be reached, the paused scan is not resumed.
                     // The view and tree are cleared, completion is reported with zero elapsed
@@ -469,13 +469,12 @@ namespace DD.UserControls
             {
                 // When the sort kind is the same and only the direction differs, reversing the
                 // list gives the same order as a full sort at far less cost.
-                bool hasLikeComparer = rootItem.CurrentComparer != null && rootItem.CurrentComparer.GetSortName() == comparer.GetSortName();
+                bool hasLikeComparer = rootItem.CurrentComparer != null && rootItem.CurrentComparer.GetSortName() == comparer.GetSortName() && rootItem.ChildrenCollection.Count > 0;
                 rootItem.CurrentComparer = comparer.Clone() as TreeComparer;
                 if (hasLikeComparer)
                 {
                     // A trailing IsNotFilteredNode child stays last. For example, [A, B, C, F]
-                    // becomes [C, B, A, F] and not [F, C, B, A]. This assumes the folder has at
-                    // least one child.
+                    // becomes [C, B, A, F] and not [F, C, B, A].
                     TreeItem filteredObjectItem = rootItem.ChildrenCollection.Last();
                     if (filteredObjectItem.IsNotFilteredNode)
                     {
