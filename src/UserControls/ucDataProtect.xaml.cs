@@ -25,6 +25,8 @@ namespace DD.UserControls {
 
             lvFolders.Items.Clear();
             lvPatterns.Items.Clear();
+            CommandManager.AddPreviewExecutedHandler(lvFolders, lvPatterns_PreviewExecuted);
+            CommandManager.AddPreviewExecutedHandler(lvPatterns, lvPatterns_PreviewExecuted);
 
             Logical = new List<DiskInfoWrapper>();
 
@@ -502,9 +504,16 @@ namespace DD.UserControls {
 
         private void lvPatterns_PreviewCanExecute(object sender, CanExecuteRoutedEventArgs e) {
             var grd = (DataGrid)sender;
-            // The grid's built-in Delete key is redirected to btnDel_Click so that the VC lists
-            // and the file stay in sync. The event args are null, and that handler does not read
-            // them.
+            // The grid's built-in Delete key is redirected to btnDel_Click when it executes, so
+            // that the VC lists and the file stay in sync.
+            if (e.Command == DataGrid.DeleteCommand) {
+                e.CanExecute = grd.SelectedItems.Count > 0;
+                e.Handled = true;
+            }
+        }
+
+        private void lvPatterns_PreviewExecuted(object sender, ExecutedRoutedEventArgs e) {
+            // The event args are null, and btnDel_Click does not read them.
             if (e.Command == DataGrid.DeleteCommand) {
                 btnDel_Click(sender, null);
                 e.Handled = true;
