@@ -384,8 +384,7 @@ namespace DD.UserControls {
                         var win = new CustomMessageBoxWindow(msg2981, msg2980, MessageBoxButton.OK, MessageBoxImage.Error);
                         win.OkButtonText = msgok;
                         win.ShowDialog();
-                        // The in-memory isActive stays true after a failed enable, while the
-                        // checkbox shows false, so the two can disagree.
+                        selectedDrive.VC.isActive = false;
                         chkEnable.IsChecked = false;
                         Console.WriteLine("can't write VaultConfig");
                     }

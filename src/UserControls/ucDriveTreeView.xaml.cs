@@ -399,6 +399,7 @@ namespace DD.UserControls
             var r = data.VC.write();
             if (!r)// update service failed
             {
+                data.VC.isActive = !data.VC.isActive;
                 CustomMessageBoxWindow cw = new CustomMessageBoxWindow(Default_aspx.msg2981, Default_aspx.msg2980, MessageBoxButton.OK, MessageBoxImage.Error);
                 cw.OkButtonText = Default_aspx.msgok;
                 cw.ShowDialog();

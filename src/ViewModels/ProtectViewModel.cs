@@ -194,7 +194,7 @@ namespace DD.ViewModels
                         OkButtonText = DD.Resources.Strings.Default_aspx.msgok
                     }.ShowDialog();
                     Console.WriteLine("can't write VaultConfig");
-                    active = false;
+                    SelectedItem.VC.isActive = active = false;
                 }
             }
 
