@@ -76,6 +76,8 @@ namespace DD.UserControls
 
             int selectedIndex = availableLocalizations.IndexOf(language);
 
+            cbLanguage.Items.Clear();
+
             foreach (var item in availableLocalizations)
             {
                 string tmp = new CultureInfo(item).NativeName;
@@ -114,8 +116,9 @@ namespace DD.UserControls
                 _sender.IsChecked = Convert.ToBoolean(flag);
             }
 
-            // Attached after IsChecked is set so loading never saves. Each further Loaded event
-            // adds another handler, and each click then runs once per attached copy.
+            // Attached after IsChecked is set so loading never saves. Detached first, so a further
+            // Loaded event leaves a single handler attached.
+            _sender.Click -= chkBox_Click;
             _sender.Click += chkBox_Click;
         }
 
@@ -166,6 +169,7 @@ namespace DD.UserControls
         private void DeepScanFreeSpace_Loaded(object sender, RoutedEventArgs e)
         {
             CheckBox _sender = sender as CheckBox;
+            _sender.Click -= chkBox_Click;
 
             _sender.IsChecked = false;
             int flag = RegistryHelper.GetIntValue(_sender.Name, 1);
@@ -180,6 +184,7 @@ namespace DD.UserControls
         private void CalculateRecoveryChances_Loaded(object sender, RoutedEventArgs e)
         {
             CheckBox _sender = sender as CheckBox;
+            _sender.Click -= chkBox_Click;
 
             _sender.IsChecked = false;
             int flag = RegistryHelper.GetIntValue(_sender.Name, 1);
@@ -194,6 +199,7 @@ namespace DD.UserControls
         private void AdaptiveIgnoreDirStructure_Loaded(object sender, RoutedEventArgs e)
         {
             CheckBox _sender = sender as CheckBox;
+            _sender.Click -= chkBox_Click;
 
             _sender.IsChecked = false;
             int flag = RegistryHelper.GetIntValue(_sender.Name, 1);
