@@ -78,6 +78,7 @@ namespace DD.UserControls
                 // The invalidate rectangle is relative to the child window itself, so it always
                 // starts at 0,0.
                 Rect position = new Rect(new Point(0d, 0d), (cnt > 1 ? szg : size2));
+                ShowWindow(previewWindowHandle, SW_SHOW);
                 MoveWindow(previewWindowHandle, xp, yp, (int)size2.Width, (int)(size2.Height ) );
                 // The backing rectangle tracks the DIP size so the area behind the preview stays
                 // filled after a resize.
@@ -327,8 +328,8 @@ namespace DD.UserControls
                     if (lUpdated == null)
                     {
                         lUpdated = new EventHandler(adj);
+                        this.LayoutUpdated += lUpdated;
                     }
-                    this.LayoutUpdated += lUpdated;
                 }
                 try
                 {
