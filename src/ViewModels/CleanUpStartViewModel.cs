@@ -624,16 +624,18 @@ namespace DD.ViewModels
                 Global.Instance.HomeModel.ShowRetrivingProgress();
 
                 ClearButtonEnabled = AddButtonEnabled = false;
-                if (CancelToken == null)
-                    CancelToken = new CancellationTokenSource();
-                else
+                if (CancelToken != null)
                     CancelToken.Cancel();
+                CancelToken = new CancellationTokenSource();
+                CancellationTokenSource loadToken = CancelToken;
 
                 // Folders are collected and checked off the UI thread. Each folder that passes is
                 // added later through the main thread.
                 Task task = new Task(() =>
                 {
-                    BackgroundChecking(Utils.GetQuickAccesFolders(CancelToken));
+                    List<CustomFolder> quickAccessFolders = Utils.GetQuickAccesFolders(loadToken);
+                    if (!loadToken.IsCancellationRequested)
+                        BackgroundChecking(quickAccessFolders);
                 });
                 task.Start();
             }
@@ -938,6 +940,8 @@ namespace DD.ViewModels
             Global.Instance.CalcSizeCancelToken = new CancellationTokenSource();
             CalculateIsProgress = true;
 
+            // The token is read inside rather than passed to Task.Run, so a run cancelled before
+            // it starts still reaches its finally block and resets the state.
             Task.Run(() =>
             {
                 // Lowest priority keeps the folder walk from slowing down the UI.
@@ -1012,7 +1016,7 @@ namespace DD.ViewModels
                     });
                 }
 
-            }, Global.Instance.CalcSizeCancelToken.Token);
+            });
         }
     }
 }
