@@ -410,6 +410,8 @@ namespace DD.ViewModels
 			}
 			catch (Exception ex)
 			{
+				DisksEnumerator.shared.selected = null;
+				Global.Instance.CompleteProcess(ProcessActivity.Scan);
 				if (IsOffline)
 					Console.WriteLine("unable start scan: source was not selected");
 				else
