@@ -352,6 +352,8 @@ namespace DD.ViewModels
                 SelectedItem.VC.patterns.RemoveAt(conf.index);
                 SelectedItem.VC.patternFlags.RemoveAt(conf.index);
                 SelectedItem.VC.write();
+                VaultPatterns = new List<VaultPattern>();
+                VaultPatterns = SelectedItem.vaultPatterns;
                 return;
             }
 
