@@ -3790,9 +3790,8 @@ namespace DD.ViewModels
                     item.IsExpanded = true;
                     break;
                 }
-                // Throws if Extension is null and an extension item comes before the matching
-                // group.
-                if (item.ActionType == SideMenuActionType.smExtension && item.Title.ToUpper() == properties.Extension.ToUpper())
+                // Extension items match only when the filter names an extension.
+                if (item.ActionType == SideMenuActionType.smExtension && properties.Extension != null && item.Title.ToUpper() == properties.Extension.ToUpper())
                 {
                     found = item;
                     break;
