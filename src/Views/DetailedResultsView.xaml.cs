@@ -533,9 +533,8 @@ namespace DD.Views
                         case System.Windows.Input.Key.Left:
                             {
 
-                                // The key handling assumes a selected node. With no selection,
-                                // item is null here.
-                                if (item.IsExpandable == true)
+                                // With no selection, item is null and the key does nothing.
+                                if (item != null && item.IsExpandable == true)
                                 {
                                     item.IsExpanded = false;
                                 }
@@ -544,7 +543,7 @@ namespace DD.Views
                         case System.Windows.Input.Key.Right:
                             {
 
-                                if (item.IsExpandable == true)
+                                if (item != null && item.IsExpandable == true)
                                 {
                                     item.IsExpanded = true;
                                 }
@@ -1008,7 +1007,7 @@ namespace DD.Views
                             }
                         }
 
-                        if (tag == (int)MenuCommand.Preview)
+                        if (tag == (int)MenuCommand.Preview && node != null)
                         {
                             m.IsEnabled = node.AllowPreview;
                         }
