@@ -12,7 +12,7 @@ namespace DD.Views
             Rect = rect;
         }
 
-        public System.Windows.Media.Imaging.IntRect Rect { get; set; }
+        public IntRect Rect { get; set; }
         /// <summary>
         /// There is no setter, so every cell is always drawn on a white background.
         /// </summary>
