@@ -225,7 +225,7 @@ namespace DD.Views
 
             if (pWidth > 0 && pHeight > 0)
             {
-                if (_drawBuffer == null)
+                if (_drawBuffer == null || pWidth > _drawBuffer.PixelWidth || pHeight > _drawBuffer.PixelHeight)
                 {
                     this._drawBuffer = BitmapFactory.New(pWidth, pHeight);
                 }
