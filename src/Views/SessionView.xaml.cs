@@ -133,9 +133,17 @@ namespace DD.Views
                         // it.
                         using (FileStream SourceStream = File.Open(SelectedSession.SessionFile, FileMode.Open))
                         {
-                            using (FileStream DestinationStream = File.Create(savePath))
+                            try
                             {
-                                await SourceStream.CopyToAsync(DestinationStream);
+                                using (FileStream DestinationStream = File.Create(savePath))
+                                {
+                                    await SourceStream.CopyToAsync(DestinationStream);
+                                }
+                            }
+                            catch
+                            {
+                                File.Delete(savePath);
+                                throw;
                             }
 
 
@@ -153,6 +161,7 @@ namespace DD.Views
                     {
                         Global.Instance.CloseProgressWindow();
                         Console.WriteLine("Save session error:" + ex.Message);
+                        MessageBox.Show(Global.Instance.MainWindow, ex.Message, Strings.Default_aspx.msgerror, MessageBoxButton.OK, MessageBoxImage.Hand);
                         ViewModel.ReloadRecentSessions();
                     }
                 }
