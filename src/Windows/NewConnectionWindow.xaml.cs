@@ -58,8 +58,11 @@ namespace DD.Windows
                     txtPassword.IsEnabled = chkSave.IsEnabled = true;
                 if (string.IsNullOrEmpty(error))
                 {
-                    this.DialogResult = true;
-                    this.Close();
+                    if (this.IsVisible)
+                    {
+                        this.DialogResult = true;
+                        this.Close();
+                    }
                 }
                 else
                 {
