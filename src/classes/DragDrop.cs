@@ -259,6 +259,7 @@ namespace DD.classes
         private object _dragDropPreviewControlDataContext;
         private object _dragDropObjects;
         private object _dragDropSource;
+        private TileView _createdTileView;
 
         private ICommand _itemDroppedCommand;
         private ICommand _mouseEnterCommand;
@@ -316,6 +317,7 @@ namespace DD.classes
                     TileView tileView = TreeMapCanvas.Instance.CreateTileView((sender as FrameworkElement).DataContext);
                     tileView.DataObject = (sender as FrameworkElement).DataContext as AbstractFSObject;
                     TreeMapCanvas.Instance.Children.Add(tileView);
+                    _createdTileView = tileView;
                     _dragDropPreviewControlDataContext = tileView;
                 }
                 _itemDroppedCommand = GetItemDropped(sender as DependencyObject);
@@ -329,6 +331,10 @@ namespace DD.classes
 
         private void DragSource_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            // A tile built on press that never took part in a drag is taken off the canvas again.
+            if (_createdTileView != null && ReferenceEquals(_dragDropPreviewControlDataContext, _createdTileView) && !_mouseCaptured)
+                TreeMapCanvas.Instance.Children.Remove(_createdTileView);
+            _createdTileView = null;
             // Clearing the data context makes the source move handler ignore movement until the
             // next press.
             _dragDropPreviewControlDataContext = null;
