@@ -48,7 +48,7 @@ namespace DD.classes
 			var folder = Item as ExistingFolder;
 
 			// A zero size returns fixed, unlocalised text before the folder count is read.
-			return Item.size == 0 ? "Zero KB" : 
+			return Item.size == 0 ? "Zero KB" : folder == null ? Item.size.StringFromSize() :
 				Tools.sprintf(LocalizeString("msg3615"), Item.size.StringFromSize(), folder.allCount);
 		}
 
