@@ -198,8 +198,8 @@ namespace DD.classes {
                     RegistryKey commandkey = setting.CreateSubKey("command", true);
                     if (commandkey != null) {
                         // A null name sets the key's default value, which is the command line the
-                        // shell runs: the executable's full path with no arguments.
-                        commandkey.SetValue(null, filename);
+                        // shell runs: the executable's quoted full path with no arguments.
+                        commandkey.SetValue(null, "\"" + filename + "\"");
                         commandkey.Close();
                     } 
                     else {
