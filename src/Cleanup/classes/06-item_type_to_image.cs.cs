@@ -24,9 +24,9 @@ namespace DD.Cleanup.classes {
         private static ImageSource imageRecycleBin;
 
         // Performance: Cache the filtered folder icon once
-        private static System.Windows.Media.Imaging.BitmapImage folderFilterIcon = new System.Windows.Media.Imaging.BitmapImage(new Uri("../Resources/3-extras/filteredFolderIcon-200pct.png", UriKind.Relative));
+        private static System.Windows.Media.Imaging.BitmapImage folderFilterIcon = new System.Windows.Media.Imaging.BitmapImage(new Uri("../Resources/filteredFolderIcon-200pct.png", UriKind.Relative));
         private static ImageSource imgSrcFolderProcessing;
-        private const string folderFilterIconPath = "../Resources/3-extras/filteredFolderIcon-200pct.png";
+        private const string folderFilterIconPath = "../Resources/filteredFolderIcon-200pct.png";
 
         /// <summary>
         /// Each construction rebuilds and overwrites the shared static folder images.
