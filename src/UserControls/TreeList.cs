@@ -473,7 +473,6 @@ namespace DD.UserControls
                 else
                 {
                     node.AssignIsExpanded(value);
-                    node.IsExpandedOnce = true;
                 }
 
                 if (sendEvent)
