@@ -370,12 +370,12 @@ namespace DD.Views
 
         private void SetDiskInfo(DetailedInfo element, DDCore.DiskInfo info)
         {
-            // The group and file system rows come from CurrentItem, not from info, so parent rows
-            // repeat the selected item's values.
-            element.Children.Add(new DetailedInfo() { Caption = DD.Resources.Strings.Default_aspx.msg2585, Value = CurrentItem.GroupName, BorderLines = new Thickness(0, 0, 0, 1) });
+            // The group and file system rows come from info itself, so each parent row shows its own values.
+            DiskInfoWrapper wrapper = new DiskInfoWrapper(info);
+            element.Children.Add(new DetailedInfo() { Caption = DD.Resources.Strings.Default_aspx.msg2585, Value = wrapper.GroupName, BorderLines = new Thickness(0, 0, 0, 1) });
 
             if (info.fsType != DDCore.FSType.FS_Partitional)
-                element.Children.Add(new DetailedInfo() { Caption = DD.Resources.Strings.Default_aspx.msg0055, Value = CurrentItem.FileSystemString, BorderLines = new Thickness(0, 0, 0, 1) });
+                element.Children.Add(new DetailedInfo() { Caption = DD.Resources.Strings.Default_aspx.msg0055, Value = wrapper.FileSystemString, BorderLines = new Thickness(0, 0, 0, 1) });
 
             if (info.productId != null)
                 element.Children.Add(new DetailedInfo() { Caption = DD.Resources.Strings.Default_aspx.msg0046, Value = info.productId, BorderLines = new Thickness(0, 0, 0, 1) });
